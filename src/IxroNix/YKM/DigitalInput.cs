@@ -1,0 +1,79 @@
+using System;
+using YKCat2;
+using IxroNix.Data.Main.BaseStructure;
+
+namespace IxroNix.YKM
+{
+    /// <summary>
+    /// µŗēÕŁÉ: YK_XDXT((DigitalInput)sasd.XA);
+    /// </summary>
+    public class DigitalInput
+    {
+        #region Õ▒×µĆ¦
+        /// <summary>
+        /// ń╝¢ÕÅĘ
+        /// </summary>
+        public int Num => _Num;
+
+        /// <summary>
+        /// Õ£░ÕØĆ
+        /// </summary>
+        private IxroNix.Data.Main.BaseStructure.Bit16_CH _Addr;
+        private readonly int _Num;
+
+        /// <summary>
+        /// Õ£░ÕØĆ
+        /// </summary>
+        public IxroNix.Data.Main.BaseStructure.Bit16_CH Addr => _Addr;
+
+        /// <summary>
+        /// Õ«×ķÖģÕ£░ÕØĆ
+        /// </summary>
+        internal IxroNix.Data.Main.BaseStructure.Bit8_CH actualAddress;
+        /// <summary>
+        /// Õ«×ķÖģÕ£░ÕØĆ
+        /// </summary>
+        public IxroNix.Data.Main.BaseStructure.Bit8_CH ActualAddr => this.actualAddress;
+
+        /// <summary>
+        /// Every read goes to the card and refreshes the shared X table.
+        /// </summary>
+        public bool Input
+        {
+            get
+            {
+                return getX();
+            }
+        }
+
+        private bool getX()
+        {
+            YKE_RESULT_CODE bool7;
+            YKE_BOOL value;
+            // The card is addressed by the actual address's CH and No. The result is stored at the
+            // logical Addr, so the two can differ.
+            bool7 = ProCon.YKM_ReadDigitalInputBit(0, (uint)actualAddress.CH, (uint)actualAddress.No, out value);
+            IxroNix.Data.PLC.ErrProcess(bool7, bool7, quiet: true);
+            IxroNix.Data.PLC.X[Addr.Addr] = Convert.ToBoolean(value);
+            // The value is returned from the table, so the caller and the X table always agree.
+            return IxroNix.Data.PLC.X[Addr.Addr];
+        }
+        #endregion
+        #region µ×äķĆølµ¢╣µ│Ģ
+        /// <summary>
+        /// µ×äķĆolµĀćÕćåµ¢╣µ│Ģ
+        /// </summary>
+        /// <param name="Num">ń╝¢ÕÅĘ</param>
+        /// <param name="Addr">Õ£░ÕØĆ</param>
+        public DigitalInput(int Num, double Addr, double ActualAddr)
+        {
+            this._Num = Num;
+            this._Addr.Addr = Addr;
+            // Both addresses are given separately here, unlike DigitalOutput, which derives the
+            // actual address from the logical one.
+            this.actualAddress.Addr = ActualAddr;
+        }
+        #endregion
+    }
+
+}

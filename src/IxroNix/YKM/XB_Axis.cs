@@ -1,0 +1,405 @@
+using System;
+using Energy.Device.MotionCard.YK;
+using Energy.Device.MotionCard.YK.YKM;
+using IxroNix.Data;
+using IxroNix.Data.Main.BaseStructure;
+using YKCat2;
+
+namespace IxroNix.YKM
+{
+    public unsafe partial class XB_Axis
+    {
+        /// <summary>
+        /// DotRun and DotPosition must hold at least this many entries, because the reset and the
+        /// RunCycle scan walk all 32.
+        /// </summary>
+        public const int DotCount = 32;
+
+        public Bit8_Base Bits;
+        public readonly int AxisNum;
+        public readonly int Num;
+        public readonly AxisModule Module;
+        public DigitalOutput PowerOnY;
+        public DigitalInput AlmX;
+        public int ModuleNum { get { return Module.Num; } }
+        public uint uIndex { get { return Module.uIndex; } }
+        public uint InGIndex { get { return Module.InGIndex; } }
+        public uint OutGIndex { get { return Module.OutGIndex; } }
+        public uint MainIndex { get { return Module.MainIndex; } }
+
+        /// <summary>
+        /// Num indexes the AxisParameter table (Name, Unit). AxisNum indexes AxisData and AxisOut,
+        /// and sets the PDO word offset.
+        /// </summary>
+        public XB_Axis(int Num, int AxisNum, AxisModule Module)
+        {
+            this.Num = Num;
+            this.AxisNum = AxisNum;
+            this.Module = Module;
+        }
+
+        public void Init(DigitalOutput PowerOnY, DigitalInput AlmX)
+        {
+            this.PowerOnY = PowerOnY;
+            this.AlmX = AlmX;
+        }
+
+        /// <summary>
+        /// 电源
+        /// </summary>
+        public bool PowerOn
+        {
+            // With no power output wired, the axis always reports powered and the setter does
+            // nothing.
+            get { return PowerOnY != null ? PowerOnY.Out : true; }
+            set { if (PowerOnY != null && PowerOnY.Out != value) PowerOnY.Out = value; }
+        }
+        /// <summary>
+        /// 报警
+        /// </summary>
+        public bool ALM { get { return AlmX != null ? !AlmX.Input : false; } }
+
+        /// <summary>
+        /// Units to pulses: value * Subdivide / TurnDistance, with Math.Round rounding halves to
+        /// even. Example: Subdivide 10000 and TurnDistance 10 turn 2.5 into 2500 pulses.
+        /// </summary>
+        private uint TargetPositionToUInt32(double value) { return (uint)Math.Round(value * Subdivide / TurnDistance); }
+        private int TargetPositionToInt32(double value) { return (int)Math.Round(value * Subdivide / TurnDistance); }
+        private double UInt32ToTargetPosition(uint value) { return value * TurnDistance / Subdivide; }
+        private double Int32ToTargetPosition(int value) { return value * TurnDistance / Subdivide; }
+
+        public string Name
+        {
+            get { return Module.AxisParameter.Bit_Base[Num].Name; }
+            set { if (Name != value) Module.AxisParameter.Bit_Base[Num].Name = value; }
+        }
+        public ulong Unit
+        {
+            get { return Module.AxisParameter.Bit_Base[Num].Unit; }
+            set { if (Module.AxisParameter.Bit_Base[Num].Unit != value) Module.AxisParameter.Bit_Base[Num].Unit = value; }
+        }
+
+        #region ro属性
+        /// <summary>
+        /// 脉冲模式设定
+        /// </summary>
+        public AxisModule.PulseMode PulseMode { get { return (AxisModule.PulseMode)GetAxisPara(AxisModule.AxisPara.PulseMode); } }
+        /// <summary>
+        /// 到终点检出延时
+        /// </summary>
+        public uint StopTime { get { return GetAxisPara(AxisModule.AxisPara.StopTime); } }
+        /// <summary>
+        /// 搜索原点High速度
+        /// </summary>
+        public double HomeVelHigh { get { return UInt32ToTargetPosition(GetAxisPara(AxisModule.AxisPara.HomeVelHigh)); } }
+        /// <summary>
+        /// 搜索原点Low速度
+        /// </summary>
+        public double HomeVelLow { get { return UInt32ToTargetPosition(GetAxisPara(AxisModule.AxisPara.HomeVelLow)); } }
+        /// <summary>
+        /// 搜索原点动作模式
+        /// </summary>
+        public AxisModule.HomeMode HomingMode { get { return (AxisModule.HomeMode)GetAxisPara(AxisModule.AxisPara.HomingMode); } }
+        #endregion
+
+        #region r/w属性
+        /// <summary>
+        /// 原点修正量
+        /// </summary>
+        public double HomeOffset
+        {
+            get { return Module.AxisData.Bit_Base[AxisNum].HomeOffset; }
+            set { if (HomeOffset != value) Module.AxisData.Bit_Base[AxisNum].HomeOffset = value; }
+        }
+
+        public bool Jog_P { get { return Module.AxisData.Bit_Base[AxisNum].Jog_P; } set { if (Jog_P != value) Module.AxisData.Bit_Base[AxisNum].Jog_P = value; } }
+        public bool Jog_N { get { return Module.AxisData.Bit_Base[AxisNum].Jog_N; } set { if (Jog_N != value) Module.AxisData.Bit_Base[AxisNum].Jog_N = value; } }
+        #endregion
+
+        #region IO输出/OutBit
+        public bool Homeing
+        {
+            set
+            {
+                // Any change sets bit 6, never clears it. homed and homingActive are set first so
+                // Busy reads true before the card reports motion.
+                if (value != Module.AxisOut.Bit_Base[AxisNum].OutBit[6])
+                {
+                    homed = false;
+                    homingActive = true;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = true;
+                    WriteOutBits();
+                }
+            }
+        }
+        public bool RelPositionMode
+        {
+            set
+            {
+                // False leaves the mode bits untouched. Bit 2 is cleared so velocity mode is off.
+                if (value)
+                {
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[2] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[1] = true;
+                    WriteOutBits();
+                }
+            }
+        }
+        public bool AbsPositionMode
+        {
+            set
+            {
+                if (value)
+                {
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[2] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[1] = false;
+                    WriteOutBits();
+                }
+            }
+        }
+        public bool VelocityMode
+        {
+            set
+            {
+                if (Module.AxisOut.Bit_Base[AxisNum].OutBit[2] != value)
+                {
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[2] = value;
+                    WriteOutBits();
+                }
+            }
+        }
+        public YKCat2.YKE_DIRECTION RunDirection
+        {
+            // Bit 0 clear means positive. Any other enum value is ignored by the setter.
+            get { return Module.AxisOut.Bit_Base[AxisNum].OutBit[0] == false ? YKCat2.YKE_DIRECTION.POSITIVE : YKCat2.YKE_DIRECTION.NEGATIVE; }
+            set
+            {
+                if (RunDirection != value)
+                {
+                    switch (value)
+                    {
+                        case YKCat2.YKE_DIRECTION.POSITIVE:
+                            Module.AxisOut.Bit_Base[AxisNum].OutBit[0] = false;
+                            WriteOutBits();
+                            break;
+                        case YKCat2.YKE_DIRECTION.NEGATIVE:
+                            Module.AxisOut.Bit_Base[AxisNum].OutBit[0] = true;
+                            WriteOutBits();
+                            break;
+                    }
+                }
+            }
+        }
+        public bool IsHomed { get { return homed; } }
+        public ushort Acc
+        {
+            get { return Module.AxisOut.Bit_Base[AxisNum].AccelerationTime; }
+            set
+            {
+                // Zero is ignored, and the card is written only when the time changes.
+                if (value > 0 && Acc != value)
+                {
+                    Module.AxisOut.Bit_Base[AxisNum].AccelerationTime = value;
+                    WriteAccelerationTime();
+                }
+            }
+        }
+        public ushort Dec
+        {
+            get { return Module.AxisOut.Bit_Base[AxisNum].DecelerationTime; }
+            set
+            {
+                if (value > 0 && Dec != value)
+                {
+                    Module.AxisOut.Bit_Base[AxisNum].DecelerationTime = value;
+                    WriteDecelerationTime();
+                }
+            }
+        }
+        public void SetRunVelocity(double value)
+        {
+            // Only positive speeds are taken. The same pulse ratio as for positions applies.
+            if (value > 0 && Module.AxisOut.Bit_Base[AxisNum].RunVelocity != TargetPositionToUInt32(value))
+            {
+                Module.AxisOut.Bit_Base[AxisNum].RunVelocity = TargetPositionToUInt32(value);
+                WriteRunVelocity();
+            }
+        }
+        public void SetZero()
+        {
+            // Bit 3 is raised only while the axis is stopped. RunCycle drops it once Position
+            // reads 0, or after the first timer runs out.
+            if (Status == AxisModule.PulseStatus.None)
+            {
+                Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = true;
+                WriteOutBits();
+            }
+        }
+        public double TargetPosition
+        {
+            get { return Int32ToTargetPosition(Module.AxisOut.Bit_Base[AxisNum].RunPosition); }
+            set
+            {
+                // The position is stored as signed pulses, so negative targets are kept.
+                if (Module.AxisOut.Bit_Base[AxisNum].RunPosition != TargetPositionToInt32(value))
+                {
+                    Module.AxisOut.Bit_Base[AxisNum].RunPosition = TargetPositionToInt32(value);
+                    WriteRunPosition();
+                }
+            }
+        }
+        public bool Busy
+        {
+            get { return Status != AxisModule.PulseStatus.None || homingActive; }
+            set
+            {
+                // Only a stop request while the card reports motion is acted on. RunCycle drops
+                // bit 5 once the status returns to None.
+                if (value == false && Status != AxisModule.PulseStatus.None)
+                {
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[4] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[5] = true;
+                    WriteOutBits();
+                }
+            }
+        }
+        internal void WriteAccelerationTime()
+        {
+            ushort[] Data = new ushort[] { Module.AxisOut.Bit_Base[AxisNum].AccelerationTime };
+            YKE_RESULT_CODE Result;
+            // Each axis owns 6 output words, and acceleration is word 2. Example: AxisNum 1 writes
+            // OutGIndex + 8.
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 2), Data, (uint)Data.Length); }
+            PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
+        }
+        internal void WriteDecelerationTime()
+        {
+            ushort[] Data = new ushort[] { Module.AxisOut.Bit_Base[AxisNum].DecelerationTime };
+            YKE_RESULT_CODE Result;
+            // Deceleration is word 3 of the axis's 6-word block.
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 3), Data, (uint)Data.Length); }
+            PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
+        }
+        #endregion
+
+        #region 原点复归
+        private bool homed;
+        internal bool homingActive;
+        #endregion
+
+        #region IO批量运动定位
+        public void DotRunReset()
+        { for (int i = 0; i < DotCount; i++)DotRun[i] = false; }
+        /// <summary>
+        /// Needs the axis stopped, within one pulse of the dot, and homed.
+        /// </summary>
+        public bool DotFlag(int Num) { return PositionQE(DotPosition[Num]) && IsHomed; }
+        /// <summary>
+        /// Window centred on the dot with no busy check. Example: dot 100 and Range 2 accept 99 to
+        /// 101.
+        /// </summary>
+        public bool DotFlag(int Num, double Range) { return (Position >= DotPosition[Num] - Range / 2 && Position <= DotPosition[Num] + Range / 2) && IsHomed; }
+        public bool PositionQE(double Position, bool BusyEN = true)
+        {
+            // The tolerance is one pulse of travel, e.g. 10 / 10000 = 0.001. Pass BusyEN false to
+            // ignore motion.
+            return Math.Abs(this.Position - Position) <= TurnDistance / Subdivide && (!Busy || !BusyEN);
+        }
+        public bool DecQE(double P1, double P2)
+        {
+            return Math.Abs(P1 - P2) <= TurnDistance / Subdivide;
+        }
+
+        /// <summary>
+        /// PositionQE needs the axis stopped, so while moving this is true only when strictly past
+        /// the dot.
+        /// </summary>
+        public bool Dot_GE(int Num, double Offset = 0) { return (PositionQE(DotPosition[Num] + Offset) || Position > DotPosition[Num] + Offset) && IsHomed; }
+        public bool Dot_GT(int Num, double Offset = 0) { return Position > DotPosition[Num] + Offset && IsHomed; }
+        public bool Dot_LE(int Num, double Offset = 0) { return (PositionQE(DotPosition[Num] + Offset) || Position < DotPosition[Num] + Offset) && IsHomed; }
+        public bool Dot_LT(int Num, double Offset = 0) { return Position < DotPosition[Num] + Offset && IsHomed; }
+        #endregion
+
+        #region 运行时间检测
+        /// <summary>
+        /// 运行时间
+        /// </summary>
+        public ulong RunTime { get { return runTime; } }
+
+        private ulong runCounter;
+        internal bool runCounterChanged;
+
+        internal ulong GetRunCounter()
+        {
+            return runCounter;
+        }
+
+        internal void SetRunCounter(ulong value)
+        {
+            // The flag stays raised; GetRunCounter does not clear it.
+            runCounter = value;
+            runCounterChanged = true;
+        }
+        internal ulong runTime;
+        #endregion
+
+        /// <summary>
+        /// Uses three consecutive internal timers from InternalTimAddr and then advances the
+        /// address by 3, so each axis must get the same slots each scan.
+        /// </summary>
+        internal void RunCycle()
+        {
+            PLC.Tim_Internal = true;
+            // Jogging into a limit switch stops the axis.
+            if (Jog_P && Busy && LimitSwitchPos) { Jog_P = false; Busy = false; }
+            if (Jog_N && Busy && LimitSwitchNeg) { Jog_N = false; Busy = false; }
+            // Once the card reports motion, the start bit 4 is acknowledged and homing is no
+            // longer pending.
+            if (Status != AxisModule.PulseStatus.None)
+            {
+                if (Module.AxisOut.Bit_Base[AxisNum].OutBit[4]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[4] = false; WriteOutBits(); }
+                homingActive = false;
+            }
+            if (Status == AxisModule.PulseStatus.None && Module.AxisOut.Bit_Base[AxisNum].OutBit[5]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[5] = false; WriteOutBits(); }
+            if (Position == 0 && Module.AxisOut.Bit_Base[AxisNum].OutBit[3]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = false; WriteOutBits(); }
+            // If bit 4 or bit 3 stays high while stopped for 300, all are dropped so Busy cannot
+            // stay true.
+            PLC.T[PLC.InternalTimAddr].Tim((Module.AxisOut.Bit_Base[AxisNum].OutBit[4] || Module.AxisOut.Bit_Base[AxisNum].OutBit[3]) && Status == AxisModule.PulseStatus.None, 300);
+            if (PLC.T[PLC.InternalTimAddr].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[4] = false; Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = false; homingActive = false; WriteOutBits(); }
+            PLC.T[PLC.InternalTimAddr + 1].Tim(Module.AxisOut.Bit_Base[AxisNum].OutBit[5] && Status != AxisModule.PulseStatus.None, 300);
+            if (PLC.T[PLC.InternalTimAddr + 1].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[5] = false; WriteOutBits(); }
+            // Bit 6 held during motion is dropped after 1200.
+            PLC.T[PLC.InternalTimAddr + 2].Tim(Module.AxisOut.Bit_Base[AxisNum].OutBit[6] && Status != AxisModule.PulseStatus.None, 1200);
+            if (PLC.T[PLC.InternalTimAddr + 2].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = false; WriteOutBits(); }
+
+            // Emergency stop, alarm or power loss cancel dot runs and homing.
+            if (YK_Controler.Card.EMG || ALM || !PowerOn)//EMG/报警/电源异常
+            { DotRunReset(); Homeing = false; }
+
+            #region 原点双速处理
+            if (PLC.DF(GetHomingFlag()))
+            {
+                // A nonzero offset runs a relative move at the high homing speed with bit 6 still
+                // set. Zeroing then waits for the arrival check below.
+                if (HomeOffset != 0) AxisModule.PMove(this, HomeVelHigh, HomeOffset, Acc, YK_Controler.Posi_Mode.相对);
+                else { SetZero(); Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = false; WriteOutBits(); homed = true; }
+            }
+            if (PLC.DF(LocationArrival && Module.AxisOut.Bit_Base[AxisNum].OutBit[6] && !Busy))//启动Offset的部分
+            { SetZero(); Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = false; WriteOutBits(); homed = true; }
+            #endregion
+            #region 批量运动定位
+            // The first dot reached in position ends every pending dot run.
+            for (int i = 0; i < DotCount; i++)
+            {
+                if (DotRun[i])
+                    if (DotFlag(i))
+                        DotRunReset();
+            }
+            #endregion
+            PLC.Tim_Internal = false;
+            PLC.InternalTimAddr += 3;
+        }
+    }
+}
