@@ -4,7 +4,7 @@ using IxroNix.Data;
 using IxroNix.Data.Main.BaseStructure;
 using IxroNix.Data.Mem;
 
-namespace IxroNix.SYTARIX
+namespace IxroNix.YKM
 {
     /// <summary>
     /// 轴控制类

@@ -4,7 +4,7 @@ using IxroNix.Data;
 using IxroNix.Data.Main;
 using IxroNix.Data.Main.BaseStructure;
 
-namespace IxroNix.SYTARIX
+namespace IxroNix.YKM
 {
     public static unsafe partial class YK_Controler
     {

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using IxroNix.Data;
 using YKCat2;
-using static IxroNix.Data.Main;
+using IxroNix.Data.Main;
 using static IxroNix.Data.PLC;
 using static IxroNix.Data.StopWatch;
 using static IxroNix.YKM.YK_Controler;
 
 namespace IxroNix.YKM
 {
-    public class AxisModule
+    public unsafe class AxisModule
     {
         /// <summary>
         /// 轴状态信号
@@ -45,19 +45,19 @@ namespace IxroNix.YKM
         {
             YKE_RESULT_CODE result;
 
-            uint sdoHandle;
+            uint sdoHandle = 0;
 
             // Requests a 4-byte read from the slave node; the result is then collected by polling
             // with the returned handle.
-            result = ProCon.YKM_ReadSDOCmd((ushort)0, YKE_NODE.YK_NODE_SLAVE, uIndex, mainIndex, subIndex, 4, out sdoHandle);
+            result = ProCon.YKM_ReadSDOCmd((ushort)0, YKE_NODE.YK_NODE_SLAVE, uIndex, mainIndex, subIndex, 4, ref sdoHandle);
             PLC.ErrProcess("MZrNcON46tYMQrePYlFNIloOromvBjbGjUJnygqfSAk0asSnsSmfRdKIsBFgmgcw", result);
             // value stays 0 if no valid status arrives within the polling loop.
             value = 0;
             // 轮询读到值或超时
             for (int i = 0; i < 1000; i++)
             {
-                YKS_SdoStatus status;
-                result = ProCon.YKM_ReadSDOStatus((ushort)0, YKE_NODE.YK_NODE_SLAVE, sdoHandle, out status);
+                YKS_SdoStatus status = default(YKS_SdoStatus);
+                result = ProCon.YKM_ReadSDOStatus((ushort)0, YKE_NODE.YK_NODE_SLAVE, sdoHandle, ref status);
                 PLC.ErrProcess("aQLXig4qyFIQQ7iMtgdIz5JzF5xssXiG37n20d0Qbt9mR0eZYR9uAxw0Xd2p", result);
                 if (status.valid == YKE_BOOL.YK_TRUE)
                 {
@@ -76,11 +76,11 @@ namespace IxroNix.YKM
         {
             YKE_RESULT_CODE result;
 
-            uint sdoHandle;
+            uint sdoHandle = 0;
 
             // The write is queued without polling its status, so a return does not mean the drive
             // has taken the value.
-            result = ProCon.YKM_WriteSDOCmd((ushort)0, YKE_NODE.YK_NODE_SLAVE, uIndex, mainIndex, subIndex, 4, value, out sdoHandle);
+            result = ProCon.YKM_WriteSDOCmd((ushort)0, YKE_NODE.YK_NODE_SLAVE, uIndex, mainIndex, subIndex, 4, value, ref sdoHandle);
             PLC.ErrProcess("LYMHdIEai5kfYUqIMt153ET6giCmOwhb5piIgHgBCRPBeJVK8lzH9BDMBd8Q", result);
         }
 
@@ -104,7 +104,7 @@ namespace IxroNix.YKM
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 1)]
         public struct AxisOutStruct
         {
-            public BaseStructure.Bit8_Base OutBit; // PLC输出给驱动器的信号
+            public IxroNix.Data.Main.BaseStructure.Bit8_Base OutBit; // PLC输出给驱动器的信号
             public ushort AccelerationTime;       // 加速时间
             public ushort DecelerationTime;       // 减速时间
             public uint RunVelocity;              // 运行速度
@@ -510,31 +510,31 @@ namespace IxroNix.YKM
             // Dropping EN clears this sequence's step bits and discards Run for this scan.
             if (!EN)
             {
-                Mol3[Mol3_N].Byte.FixedElementField = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             // DotBusy is shared by every sequence, so only one runs at a time; a Run that arrives
             // while another holds it is ignored, not queued, and must still be present on a later
             // scan.
-            if (Run && !DotBusy && EN && !Mol3[Mol3_N][0] && !Mol3[Mol3_N][1] && !Mol3[Mol3_N][2])
+            if (Run && !DotBusy && EN && !DotStates[StepIndex][0] && !DotStates[StepIndex][1] && !DotStates[StepIndex][2])
             {
                 DotBusy = true;
-                Mol3[Mol3_N][0] = true;
+                DotStates[StepIndex][0] = true;
             }
 
-            if (Mol3[Mol3_N][0] && EN)
+            if (DotStates[StepIndex][0] && EN)
             {
                 DotMove(Axis, RunNum);
                 if (Axis.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N].Byte.FixedElementField = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     DotBusy = false;
                 }
             }
-            // Mol3_N advances once per call, so each Dot_PRun or Dot_Run call site owns one Mol3
-            // state byte by its position in the scan; reordering or skipping calls hands the byte
-            // to another sequence.
-            Mol3_N++;
+            // StepIndex advances once per call, so each Dot_PRun or Dot_Run call site owns one
+            // DotStates byte by its position in the scan; reordering or skipping calls hands the
+            // byte to another sequence.
+            StepIndex++;
         }
 
 
@@ -558,27 +558,27 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
-                Mol3[Mol3_N].Byte.FixedElementField = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
-            if (Run && !DotBusy && EN && !Mol3[Mol3_N][0] && !Mol3[Mol3_N][1] && !Mol3[Mol3_N][2])
+            if (Run && !DotBusy && EN && !DotStates[StepIndex][0] && !DotStates[StepIndex][1] && !DotStates[StepIndex][2])
             {
                 DotBusy = true;
-                Mol3[Mol3_N][0] = true;
+                DotStates[StepIndex][0] = true;
             }
 
-            if (Mol3[Mol3_N][0] && EN)
+            if (DotStates[StepIndex][0] && EN)
             {
                 YK_Controler.DotMove(Axis1, RunNum);
                 DotMove(Axis2, RunNum);
 
                 if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N].Byte.FixedElementField = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     DotBusy = false;
                 }
             }
-            Mol3_N++;
+            StepIndex++;
         }
 
         /// <summary>
@@ -597,7 +597,7 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
-                Mol3[Mol3_N].Byte.FixedElementField = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
 
@@ -605,11 +605,11 @@ namespace IxroNix.YKM
             {
                 // With Link, the start requires DotBusy to be already set by another sequence, and
                 // this branch never sets or clears it.
-                if (Run && DotBusy && EN && !Mol3[Mol3_N][0] && !Mol3[Mol3_N][1] && !Mol3[Mol3_N][2])
+                if (Run && DotBusy && EN && !DotStates[StepIndex][0] && !DotStates[StepIndex][1] && !DotStates[StepIndex][2])
                 {
-                    Mol3[Mol3_N][0] = true;
+                    DotStates[StepIndex][0] = true;
                 }
-                if (Mol3[Mol3_N][0] && EN)
+                if (DotStates[StepIndex][0] && EN)
                 {
                     // In Link mode Axis1 and Axis2 go through the paired YK_Controler.DotMove;
                     // otherwise each has its own call.
@@ -617,31 +617,31 @@ namespace IxroNix.YKM
                     DotMove(Axis3, RunNum);
                     if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum))
                     {
-                        Mol3[Mol3_N].Byte.FixedElementField = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                     }
                 }
             }
             else
             {
-                if (Run && !DotBusy && EN && !Mol3[Mol3_N][0] && !Mol3[Mol3_N][1] && !Mol3[Mol3_N][2])
+                if (Run && !DotBusy && EN && !DotStates[StepIndex][0] && !DotStates[StepIndex][1] && !DotStates[StepIndex][2])
                 {
                     DotBusy = true;
-                    Mol3[Mol3_N][0] = true;
+                    DotStates[StepIndex][0] = true;
                 }
-                if (Mol3[Mol3_N][0] && EN)
+                if (DotStates[StepIndex][0] && EN)
                 {
                     YK_Controler.DotMove(Axis1, RunNum);
                     YK_Controler.DotMove(Axis2, RunNum);
                     DotMove(Axis3, RunNum);
                     if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum))
                     {
-                        Mol3[Mol3_N].Byte.FixedElementField = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                         DotBusy = false;
                     }
                 }
             }
 
-            Mol3_N++;
+            StepIndex++;
         }
 
 
@@ -662,60 +662,60 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
-                Mol3[Mol3_N].Byte.FixedElementField = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
-            if (Run && !Mol3[Mol3_N][0] && !Mol3[Mol3_N][1] && !Mol3[Mol3_N][2] && !DotBusy && EN)
+            if (Run && !DotStates[StepIndex][0] && !DotStates[StepIndex][1] && !DotStates[StepIndex][2] && !DotBusy && EN)
             {
                 DotBusy = true;
-                Mol3[Mol3_N][0] = true;
+                DotStates[StepIndex][0] = true;
             }
-            if (Mol3[Mol3_N][0] && EN)
+            if (DotStates[StepIndex][0] && EN)
             {
                 // Step bit 0 sends Z to stored point AxisZ_WaitPos, which is a point index, not a
                 // position.
                 DotMove(AxisZ, AxisZ_WaitPos);
                 if (AxisZ.DotFlag(AxisZ_WaitPos))
                 {
-                    Mol3[Mol3_N][0] = false;
-                    Mol3[Mol3_N][1] = true;
+                    DotStates[StepIndex][0] = false;
+                    DotStates[StepIndex][1] = true;
                 }
             }
 
             // Step bit 1 starts only after Z has reported its wait point, so the horizontal move
             // follows the lift.
-            if (Mol3[Mol3_N][1] && EN)
+            if (DotStates[StepIndex][1] && EN)
             {
                 YK_Controler.DotMove(AxisX, RunNum);
 
                 if (AxisX.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N][1] = false;
+                    DotStates[StepIndex][1] = false;
                     // Without Drop the sequence ends with Z still at the wait point; with Drop,
                     // bit 2 moves Z to point RunNum.
                     if (Drop)
                     {
-                        Mol3[Mol3_N][2] = true;
+                        DotStates[StepIndex][2] = true;
                     }
                     else
                     {
-                        Mol3[Mol3_N].Byte.FixedElementField = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                         DotBusy = false;
                     }
                 }
             }
 
-            if (Mol3[Mol3_N][2] && EN)
+            if (DotStates[StepIndex][2] && EN)
             {
                 DotMove(AxisZ, RunNum);
 
                 if (AxisZ.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N].Byte.FixedElementField = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     DotBusy = false;
                 }
             }
-            Mol3_N++;
+            StepIndex++;
         }
 
 
@@ -738,54 +738,54 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
-                Mol3[Mol3_N].Byte.FixedElementField = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
-            if (Run && !Mol3[Mol3_N][0] && !Mol3[Mol3_N][1] && !Mol3[Mol3_N][2] && !DotBusy && EN)
+            if (Run && !DotStates[StepIndex][0] && !DotStates[StepIndex][1] && !DotStates[StepIndex][2] && !DotBusy && EN)
             {
                 DotBusy = true;
-                Mol3[Mol3_N][0] = true;
+                DotStates[StepIndex][0] = true;
             }
-            if (Mol3[Mol3_N][0] && EN)
+            if (DotStates[StepIndex][0] && EN)
             {
                 DotMove(AxisZ, AxisZ_WaitPos);
                 if (AxisZ.DotFlag(AxisZ_WaitPos))
                 {
-                    Mol3[Mol3_N][0] = false;
-                    Mol3[Mol3_N][1] = true;
+                    DotStates[StepIndex][0] = false;
+                    DotStates[StepIndex][1] = true;
                 }
             }
 
-            if (Mol3[Mol3_N][1] && EN)
+            if (DotStates[StepIndex][1] && EN)
             {
                 YK_Controler.DotMove(AxisX, AxisY, RunNum);
 
                 if (AxisX.DotFlag(RunNum) && AxisY.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N][1] = false;
+                    DotStates[StepIndex][1] = false;
                     if (Drop)
                     {
-                        Mol3[Mol3_N][2] = true;
+                        DotStates[StepIndex][2] = true;
                     }
                     else
                     {
-                        Mol3[Mol3_N].Byte.FixedElementField = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                         DotBusy = false;
                     }
                 }
             }
 
-            if (Mol3[Mol3_N][2] && EN)
+            if (DotStates[StepIndex][2] && EN)
             {
                 DotMove(AxisZ, RunNum);
 
                 if (AxisZ.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N].Byte.FixedElementField = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     DotBusy = false;
                 }
             }
-            Mol3_N++;
+            StepIndex++;
         }
 
 
@@ -806,57 +806,57 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
-                Mol3[Mol3_N].Byte.FixedElementField = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
-            if (Run && !Mol3[Mol3_N][0] && !Mol3[Mol3_N][1] && !Mol3[Mol3_N][2] && !DotBusy && EN)
+            if (Run && !DotStates[StepIndex][0] && !DotStates[StepIndex][1] && !DotStates[StepIndex][2] && !DotBusy && EN)
             {
                 DotBusy = true;
-                Mol3[Mol3_N][0] = true;
+                DotStates[StepIndex][0] = true;
             }
 
             // Here Z is a YK_Axis, so its moves go through YK_Controler.DotMove while C uses this
             // class's DotMove.
-            if (Mol3[Mol3_N][0] && EN)
+            if (DotStates[StepIndex][0] && EN)
             {
                 YK_Controler.DotMove(AxisZ, (int)AxisZ_WaitPos);
                 if (AxisZ.DotFlag(AxisZ_WaitPos))
                 {
-                    Mol3[Mol3_N][0] = false;
-                    Mol3[Mol3_N][1] = true;
+                    DotStates[StepIndex][0] = false;
+                    DotStates[StepIndex][1] = true;
                 }
             }
 
-            if (Mol3[Mol3_N][1] && EN)
+            if (DotStates[StepIndex][1] && EN)
             {
                 YK_Controler.DotMove(AxisX, RunNum);
                 DotMove(AxisC, RunNum);
                 if (AxisX.DotFlag(RunNum) && AxisC.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N][1] = false;
+                    DotStates[StepIndex][1] = false;
                     if (Drop)
                     {
-                        Mol3[Mol3_N][2] = true;
+                        DotStates[StepIndex][2] = true;
                     }
                     else
                     {
-                        Mol3[Mol3_N].Byte.FixedElementField = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                         DotBusy = false;
                     }
                 }
             }
 
-            if (Mol3[Mol3_N][2] && EN)
+            if (DotStates[StepIndex][2] && EN)
             {
                 YK_Controler.DotMove(AxisZ, RunNum);
 
                 if (AxisZ.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N].Byte.FixedElementField = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     DotBusy = false;
                 }
             }
-            Mol3_N++;
+            StepIndex++;
         }
 
 
@@ -878,56 +878,56 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
-                Mol3[Mol3_N].Byte.FixedElementField = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
-            if (Run && !Mol3[Mol3_N][0] && !Mol3[Mol3_N][1] && !Mol3[Mol3_N][2] && !DotBusy && EN)
+            if (Run && !DotStates[StepIndex][0] && !DotStates[StepIndex][1] && !DotStates[StepIndex][2] && !DotBusy && EN)
             {
                 DotBusy = true;
-                Mol3[Mol3_N][0] = true;
+                DotStates[StepIndex][0] = true;
             }
-            if (Mol3[Mol3_N][0] && EN)
+            if (DotStates[StepIndex][0] && EN)
             {
                 YK_Controler.DotMove(AxisZ, AxisZ_WaitPos);
                 if (AxisZ.DotFlag(AxisZ_WaitPos))
                 {
-                    Mol3[Mol3_N][0] = false;
-                    Mol3[Mol3_N][1] = true;
+                    DotStates[StepIndex][0] = false;
+                    DotStates[StepIndex][1] = true;
                 }
             }
 
-            if (Mol3[Mol3_N][1] && EN)
+            if (DotStates[StepIndex][1] && EN)
             {
                 YK_Controler.DotMove(AxisX, AxisY, RunNum);
                 DotMove(AxisC, RunNum);
                 if (AxisX.DotFlag(RunNum) && AxisY.DotFlag(RunNum) && AxisC.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N][1] = false;
+                    DotStates[StepIndex][1] = false;
                     {
                         if (Drop)
                         {
-                            Mol3[Mol3_N][2] = true;
+                            DotStates[StepIndex][2] = true;
                         }
                         else
                         {
-                            Mol3[Mol3_N].Byte.FixedElementField = 0;
+                            DotStates[StepIndex].Byte[0] = 0;
                             DotBusy = false;
                         }
                     }
                 }
             }
 
-            if (Mol3[Mol3_N][2] && EN)
+            if (DotStates[StepIndex][2] && EN)
             {
                 YK_Controler.DotMove(AxisZ, RunNum);
                 if (AxisZ.DotFlag(RunNum))
                 {
-                    Mol3[Mol3_N].Byte.FixedElementField = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     DotBusy = false;
                 }
             }
 
-            Mol3_N++;
+            StepIndex++;
         }
     }
 }

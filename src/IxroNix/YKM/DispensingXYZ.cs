@@ -79,7 +79,7 @@ namespace IxroNix.YKM
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Output_Out(YK_Y Out, bool Value, double TimeDistRate, Group.GROUP_COMPARE_MODE Mode, uint Span = 0, uint Count = 0, double TimeDistOn = 0, double TimeDistOff = 0, uint mark = 0)
+        public void Output_Out(DigitalOutput Out, bool Value, double TimeDistRate, Group.GROUP_COMPARE_MODE Mode, uint Span = 0, uint Count = 0, double TimeDistOn = 0, double TimeDistOff = 0, uint mark = 0)
         {
             // Starts from default, so unset fields stay zero. For example, single_time_dist stays
             // zero for POINT_PLUSE.
@@ -175,7 +175,7 @@ namespace IxroNix.YKM
         public unsafe void GetState()
         {
             // Writes straight into the shared slot that GroupStatus reads.
-            var r = ProCon.YKM_ReadGroupStatusBase(0, GroupIndex, out YK_Controler.DisBase.Bit_Base[GroupIndex].GroupStatus);
+            var r = ProCon.YKM_ReadGroupStatusBase(0, GroupIndex, ref YK_Controler.DisBase.Bit_Base[GroupIndex].GroupStatus);
             PLC.ErrProcess(287, r);
         }
 

@@ -92,7 +92,7 @@ namespace IxroNix.YKM
         /// <summary>
         /// Add dispensing signal to the group, cannot start, just bring the cmd ahead
         /// </summary>
-        public void Output_Out(YK_Y Out, bool Value, double TimeDistRate, 
+        public void Output_Out(DigitalOutput Out, bool Value, double TimeDistRate, 
             Group.GROUP_COMPARE_MODE Mode, 
             UInt32 Span = 0, UInt32 Count = 0, double TimeDistOn = 0, double TimeDistOff = 0, UInt32 mark = 0)
         {
@@ -194,7 +194,7 @@ namespace IxroNix.YKM
         {
             // The read writes straight into the shared Bit_Base entry, so every later read of
             // GroupStatus, Busy, GetFreeBuffer and GetCurMark sees this snapshot.
-            var re = YKCat2.ProCon.YKM_ReadGroupStatusBase(0, GroupIndex, out YK_Controler.DisBase.Bit_Base[(Int32)GroupIndex].GroupStatus);
+            var re = YKCat2.ProCon.YKM_ReadGroupStatusBase(0, GroupIndex, ref YK_Controler.DisBase.Bit_Base[(Int32)GroupIndex].GroupStatus);
             PLC.ErrProcess("GetState", re);
         }
 

@@ -69,7 +69,7 @@ namespace IxroNix.YKM
             // if the card reports an error.
             var data = new YKS_PwmConfig() { duty = duty, freq = freq, };
             var ResultCode = ProCon.YKM_StartPwmPCI(0, CardNum, Channel, data);
-            IxroNix.Data.PLC.ErrProcess(ResultCode, ResultCode, quiet: true);
+            IxroNix.Data.PLC.ErrProcess("启动输出PWM", ResultCode, true);
             return true;
         }
         /// <summary>
@@ -78,7 +78,7 @@ namespace IxroNix.YKM
         public void StopPwm()
         {
             var bool9 = ProCon.YKM_StopPwmPCI(0, CardNum, Channel);
-            IxroNix.Data.PLC.ErrProcess(bool9, bool9, quiet: true);
+            IxroNix.Data.PLC.ErrProcess("关闭输出PWM", bool9, true);
         }
         #endregion
     }

@@ -1,6 +1,5 @@
 using System;
 using IxroNix.Data.Mem;
-using Energy.Device.MotionCard.YK.YKM;
 
 namespace IxroNix.YKM
 {

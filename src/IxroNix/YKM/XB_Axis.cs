@@ -1,6 +1,4 @@
 using System;
-using Energy.Device.MotionCard.YK;
-using Energy.Device.MotionCard.YK.YKM;
 using IxroNix.Data;
 using IxroNix.Data.Main.BaseStructure;
 using YKCat2;

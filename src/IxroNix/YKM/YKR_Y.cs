@@ -67,6 +67,15 @@ namespace IxroNix.YKM
             // whenever they are needed.
             this.Addr.Addr = Addr;
         }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public DigitalOutput()
+        {
+            // A default instance maps to table slot 0 and card address 0, so any write through it
+            // reaches that output.
+            Num = -1;
+            Addr.Addr = 0;
+        }
     }
 
     /// <summary>

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using IxroNix.Control;
 using IxroNix.Data;
-using IxroNix.Data.Device;
 using IxroNix.Data.Main;
 using IxroNix.Data.Main.BaseStructure;
 using YKCat2;
@@ -208,7 +206,7 @@ public partial class YK_Axis
 		dotFlagChange = null;
 	}
 
-	public System.Collections.Generic.List<uint> ExErrorID;
+	public System.Collections.Generic.List<uint> ExErrorID = new System.Collections.Generic.List<uint>();
 
 	public unsafe Life_Base* Life
 	{
@@ -221,7 +219,7 @@ public partial class YK_Axis
 		}
 	}
 
-	public System.Collections.Generic.List<YK_Axis> Jog_Link_Axis;
+	public System.Collections.Generic.List<YK_Axis> Jog_Link_Axis = new System.Collections.Generic.List<YK_Axis>();
 
 	internal System.Collections.Generic.List<YK_Axis> linkedAxes;
 

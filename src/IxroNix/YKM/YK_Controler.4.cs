@@ -2,11 +2,8 @@ using System;
 using IxroNix;
 using IxroNix.Data;
 using IxroNix.Data.Main;
-using IxroNix.Data.Io;
 using IxroNix.Data.Mem;
-using IxroNix.Data.Recipe;
 using YKCat2;
-using IxroNix.Alarm;
 using System.Runtime.CompilerServices;
 
 namespace IxroNix.YKM
@@ -25,10 +22,10 @@ namespace IxroNix.YKM
             if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum) && Axis6.DotFlag(RunNum))
             {
                 Axis1.DotRunReset(); Axis2.DotRunReset(); Axis3.DotRunReset(); Axis4.DotRunReset(); Axis5.DotRunReset(); Axis6.DotRunReset();
-                // Backdates runTimeStart by the stored run time, so the timer carries on from the
+                // Backdates runTime by the stored run time, so the timer carries on from the
                 // accumulated value instead of restarting at zero. For example, stored 500 ticks
                 // at timestamp 10000 gives a start of 9500.
-                if (Axis1.runTimeChanged) { Axis1.runTimeChanged = false; Axis1.runTimeStart = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue(); }
+                if (Axis1.runTimeChanged) { Axis1.runTimeChanged = false; Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue(); }
                 return;
             }
             // RunNum indexes DotRun, DotPosition and DotMaxVel by its integer value, so that value
@@ -65,7 +62,7 @@ namespace IxroNix.YKM
             if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum) && Axis6.DotFlag(RunNum) && Axis7.DotFlag(RunNum))
             {
                 Axis1.DotRunReset(); Axis2.DotRunReset(); Axis3.DotRunReset(); Axis4.DotRunReset(); Axis5.DotRunReset(); Axis6.DotRunReset(); Axis7.DotRunReset();
-                if (Axis1.runTimeChanged) { Axis1.runTimeChanged = false; Axis1.runTimeStart = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue(); }
+                if (Axis1.runTimeChanged) { Axis1.runTimeChanged = false; Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue(); }
                 return;
             }
             if (((Axis1.DotRun[Convert.ToInt32(RunNum)] == false || Axis1.Busy == false) && Axis1.DotFlag(RunNum) == false) || Axis2.DotFlag(RunNum) == false || Axis3.DotFlag(RunNum) == false || Axis4.DotFlag(RunNum) == false || Axis5.DotFlag(RunNum) == false || Axis6.DotFlag(RunNum) == false || Axis7.DotFlag(RunNum) == false)
@@ -95,7 +92,7 @@ namespace IxroNix.YKM
             if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum) && Axis6.DotFlag(RunNum) && Axis7.DotFlag(RunNum) && Axis8.DotFlag(RunNum))
             {
                 Axis1.DotRunReset(); Axis2.DotRunReset(); Axis3.DotRunReset(); Axis4.DotRunReset(); Axis5.DotRunReset(); Axis6.DotRunReset(); Axis7.DotRunReset(); Axis8.DotRunReset();
-                if (Axis1.runTimeChanged) { Axis1.runTimeChanged = false; Axis1.runTimeStart = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue(); }
+                if (Axis1.runTimeChanged) { Axis1.runTimeChanged = false; Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue(); }
                 return;
             }
             if (((Axis1.DotRun[Convert.ToInt32(RunNum)] == false || Axis1.Busy == false) && Axis1.DotFlag(RunNum) == false) || Axis2.DotFlag(RunNum) == false || Axis3.DotFlag(RunNum) == false || Axis4.DotFlag(RunNum) == false || Axis5.DotFlag(RunNum) == false || Axis6.DotFlag(RunNum) == false || Axis7.DotFlag(RunNum) == false || Axis8.DotFlag(RunNum) == false)

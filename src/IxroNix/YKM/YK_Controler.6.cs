@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 
 namespace IxroNix.YKM
 {
-    public static partial class YK_Controler
+    public static unsafe partial class YK_Controler
     {
         /// <summary>
         /// 移动到指定点位
@@ -34,7 +34,7 @@ namespace IxroNix.YKM
             // starts again from the lift step instead of resuming mid-move.
             if (!EN || AxisX.StopEnable|| AxisY.StopEnable || AxisZ.StopEnable || AxisA.StopEnable || AxisC1.StopEnable || AxisC2.StopEnable || AxisC3.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 // Run is a by-value copy. Clearing it only keeps the start check below from
                 // re-arming this slot in the same scan.
                 Run = false;
@@ -48,7 +48,7 @@ namespace IxroNix.YKM
             }
             // A start needs Run, EN, an idle slot (all step bits zero) and no sequence holding
             // DotBusy. Holding Run while this slot is already running does not restart it.
-            if ((Run && DotStates[StepIndex].Byte == 0 && !PLC.DotBusy) && EN)
+            if ((Run && DotStates[StepIndex].Byte[0] == 0 && !PLC.DotBusy) && EN)
             {
                 PLC.DotBusy = true;
                 // Bit 0 is the lift step, bit 1 the move and bit 2 the lowering. Only one bit is
@@ -88,7 +88,7 @@ namespace IxroNix.YKM
                         DotStates[StepIndex][2] = true;
                     else
                     {
-                        DotStates[StepIndex].Byte = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                         PLC.DotBusy = false;
                     }
                 }
@@ -100,7 +100,7 @@ namespace IxroNix.YKM
                 DotMove(AxisZ, RunNum);
                 if (AxisZ.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -125,14 +125,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run &&  !PLC.DotBusy && DotStates[StepIndex].Byte == 0) && EN)
+            if ((Run &&  !PLC.DotBusy && DotStates[StepIndex].Byte[0] == 0) && EN)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -144,7 +144,7 @@ namespace IxroNix.YKM
                 DotMove(Axis, RunNum);
                 if (Axis.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -165,14 +165,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis1.StopEnable || Axis2.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte == 0)
+            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte[0] == 0)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -185,7 +185,7 @@ namespace IxroNix.YKM
                 DotSyncMove(Axis1, Axis2, RunNum);
                 if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -207,14 +207,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte == 0)
+            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte[0] == 0)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -224,7 +224,7 @@ namespace IxroNix.YKM
                 DotSyncMove(Axis1, Axis2, Axis3, RunNum);
                 if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -247,14 +247,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte == 0)
+            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte[0] == 0)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -264,7 +264,7 @@ namespace IxroNix.YKM
                 DotSyncMove(Axis1, Axis2, Axis3, Axis4, RunNum);
                 if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -288,14 +288,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte == 0)
+            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte[0] == 0)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -305,7 +305,7 @@ namespace IxroNix.YKM
                 DotSyncMove(Axis1, Axis2, Axis3, Axis4, Axis5, RunNum);
                 if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum)&&Axis5.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -330,14 +330,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte == 0)
+            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte[0] == 0)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -347,7 +347,7 @@ namespace IxroNix.YKM
                 DotSyncMove(Axis1, Axis2, Axis3, Axis4, Axis5,Axis6, RunNum);
                 if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum)&&Axis6.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -373,14 +373,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable || Axis7.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable || Axis7.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte == 0)
+            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte[0] == 0)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -390,7 +390,7 @@ namespace IxroNix.YKM
                 DotSyncMove(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis7, RunNum);
                 if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum) && Axis6.DotFlag(RunNum) && Axis7.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -417,14 +417,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable || Axis7.StopEnable || Axis8.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable || Axis7.StopEnable || Axis8.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte == 0)
+            if ((Run && !PLC.DotBusy) && EN && DotStates[StepIndex].Byte[0] == 0)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -434,7 +434,7 @@ namespace IxroNix.YKM
                 DotSyncMove(Axis1, Axis2, Axis3, Axis4, Axis5,Axis6, Axis7, Axis8, RunNum);
                 if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum) && Axis6.DotFlag(RunNum) && Axis7.DotFlag(RunNum) && Axis8.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -458,14 +458,14 @@ namespace IxroNix.YKM
             // slot and for releasing DotBusy.
             if (!EN || Axis.StopEnable || AxisZ.ALM)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis.StopEnable || AxisZ.ALM) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy&& DotStates[StepIndex].Byte == 0) && EN)
+            if ((Run && !PLC.DotBusy&& DotStates[StepIndex].Byte[0] == 0) && EN)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -492,7 +492,7 @@ namespace IxroNix.YKM
                         DotStates[StepIndex][2] = true;
                     else
                     {
-                        DotStates[StepIndex].Byte = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                         PLC.DotBusy = false;
                     }
                 }
@@ -504,7 +504,7 @@ namespace IxroNix.YKM
                 AxisZ.Valve = true;
                 if (AxisZ.On)
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -528,14 +528,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis.StopEnable || AxisZ1.ALM || AxisZ2.ALM)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis.StopEnable || AxisZ1.ALM || AxisZ2.ALM) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy && DotStates[StepIndex].Byte == 0) && EN)
+            if ((Run && !PLC.DotBusy && DotStates[StepIndex].Byte[0] == 0) && EN)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -562,7 +562,7 @@ namespace IxroNix.YKM
                         DotStates[StepIndex][2] = true;
                     else
                     {
-                        DotStates[StepIndex].Byte = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                         PLC.DotBusy = false;
                     }
                 }
@@ -578,7 +578,7 @@ namespace IxroNix.YKM
                         AxisZ1.Valve = true;
                         if (AxisZ1.On)
                         {
-                            DotStates[StepIndex].Byte = 0;
+                            DotStates[StepIndex].Byte[0] = 0;
                             PLC.DotBusy = false;
                         }
                         break;
@@ -586,7 +586,7 @@ namespace IxroNix.YKM
                         AxisZ2.Valve = true;
                         if (AxisZ2.On)
                         {
-                            DotStates[StepIndex].Byte = 0;
+                            DotStates[StepIndex].Byte[0] = 0;
                             PLC.DotBusy = false;
                         }
                         break;
@@ -613,14 +613,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis.StopEnable || AxisZ1.ALM || AxisZ2.ALM|| AxisZ3.ALM)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis.StopEnable || AxisZ1.ALM || AxisZ2.ALM || AxisZ3.ALM) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && !PLC.DotBusy && DotStates[StepIndex].Byte == 0) && EN)
+            if ((Run && !PLC.DotBusy && DotStates[StepIndex].Byte[0] == 0) && EN)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -647,7 +647,7 @@ namespace IxroNix.YKM
                         DotStates[StepIndex][2] = true;
                     else
                     {
-                        DotStates[StepIndex].Byte = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                         PLC.DotBusy = false;
                     }
                 }
@@ -662,7 +662,7 @@ namespace IxroNix.YKM
                         AxisZ1.Valve = true;
                         if (AxisZ1.On)
                         {
-                            DotStates[StepIndex].Byte = 0;
+                            DotStates[StepIndex].Byte[0] = 0;
                             PLC.DotBusy = false;
                         }
                         break;
@@ -670,7 +670,7 @@ namespace IxroNix.YKM
                         AxisZ2.Valve = true;
                         if (AxisZ2.On)
                         {
-                            DotStates[StepIndex].Byte = 0;
+                            DotStates[StepIndex].Byte[0] = 0;
                             PLC.DotBusy = false;
                         }
                         break;
@@ -678,7 +678,7 @@ namespace IxroNix.YKM
                         AxisZ3.Valve = true;
                         if (AxisZ3.On)
                         {
-                            DotStates[StepIndex].Byte = 0;
+                            DotStates[StepIndex].Byte[0] = 0;
                             PLC.DotBusy = false;
                         }
                         break;
@@ -702,14 +702,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis.StopEnable || AxisZ.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(Axis.StopEnable || AxisZ.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && DotStates[StepIndex].Byte == 0 && !PLC.DotBusy) && EN)
+            if ((Run && DotStates[StepIndex].Byte[0] == 0 && !PLC.DotBusy) && EN)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -735,7 +735,7 @@ namespace IxroNix.YKM
                         DotStates[StepIndex][2] = true;
                     else
                     {
-                        DotStates[StepIndex].Byte = 0;
+                        DotStates[StepIndex].Byte[0] = 0;
                         PLC.DotBusy = false;
                     }
                 }
@@ -747,7 +747,7 @@ namespace IxroNix.YKM
                 DotMove(AxisZ, RunNum);
                 if (AxisZ.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }
@@ -768,14 +768,14 @@ namespace IxroNix.YKM
                 return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable)
             {
-                DotStates[StepIndex].Byte = 0;
+                DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             if (PLC.DF(AxisX.StopEnable || AxisY.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
             }
-            if ((Run && DotStates[StepIndex].Byte == 0 && !PLC.DotBusy) && EN)
+            if ((Run && DotStates[StepIndex].Byte[0] == 0 && !PLC.DotBusy) && EN)
             {
                 PLC.DotBusy = true;
                 DotStates[StepIndex][0] = true;
@@ -788,7 +788,7 @@ namespace IxroNix.YKM
                 DotMove(AxisX, AxisY, RunNum);
                 if (AxisX.DotFlag(RunNum) && AxisY.DotFlag(RunNum))
                 {
-                    DotStates[StepIndex].Byte = 0;
+                    DotStates[StepIndex].Byte[0] = 0;
                     PLC.DotBusy = false;
                 }
             }

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 using IxroNix.Data;
-using static IxroNix.Data.Main.BaseStructure;
+using IxroNix.Data.Main.BaseStructure;
 namespace IxroNix.YKM
 {
     public static partial class YK_Controler

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 using IxroNix.Data;
-using IxroNix.Data.PLC;
+using static IxroNix.Data.PLC;
 using IxroNix.Data.Main;
-using IxroNix.Data.Main.PLC_Cmd;
-using IxroNix.Data.Main.DATA_RW;
 using IxroNix.Data.Main.BaseStructure;
 //*******************************************************************************************************
 //伺服型运控卡
@@ -284,12 +282,12 @@ namespace IxroNix.YKM
             if (Axis.DotFlag(RunNum))				//点 开始------
             {
                 Axis.DotRunReset();
-                // Rebases the start time so that the elapsed time (now minus runTimeStart) equals
+                // Rebases the start time so that the elapsed time (now minus runTime) equals
                 // GetRunTimeValue() and carries on from it.
                 if (Axis.runTimeChanged) 				//指令被替代
                 {
                     Axis.runTimeChanged = false;
-                    Axis.runTimeStart = StopWatch.GetTimestamp() - Axis.GetRunTimeValue();
+                    Axis.runTime = StopWatch.GetTimestamp() - Axis.GetRunTimeValue();
                 }
             }
             else if ((Axis.DotRun[RunNum] && Axis.Busy) || Axis.DotFlag(RunNum))
@@ -329,7 +327,7 @@ namespace IxroNix.YKM
 				if (Axis1.runTimeChanged) 				//指令被替代
 				{
 					Axis1.runTimeChanged = false;
-					Axis1.runTimeStart = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
+					Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
 				}
 			}
             else if (((Axis1.DotRun[RunNum] && Axis1.Busy) || Axis1.DotFlag(RunNum)) && Axis2.DotFlag(RunNum))
@@ -369,7 +367,7 @@ namespace IxroNix.YKM
                 if (Axis1.runTimeChanged) 				//指令被替代
                 {
                     Axis1.runTimeChanged = false;
-                    Axis1.runTimeStart = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
+                    Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
                 }
             }
             else if (((Axis1.DotRun[RunNum] && Axis1.Busy) || Axis1.DotFlag(RunNum)) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum))
@@ -406,7 +404,7 @@ namespace IxroNix.YKM
                 if (Axis1.runTimeChanged) 				//指令被替代
                 {
                     Axis1.runTimeChanged = false;
-                    Axis1.runTimeStart = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
+                    Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
                 }
             }
             else if (((Axis1.DotRun[RunNum] && Axis1.Busy) || Axis1.DotFlag(RunNum)) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum))
@@ -445,7 +443,7 @@ namespace IxroNix.YKM
                 if (Axis1.runTimeChanged) 				//指令被替代
                 {
                     Axis1.runTimeChanged = false;
-                    Axis1.runTimeStart = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
+                    Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
                 }
             }
             else if (((Axis1.DotRun[RunNum] && Axis1.Busy) || Axis1.DotFlag(RunNum)) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum))
@@ -486,7 +484,7 @@ namespace IxroNix.YKM
                 if (Axis1.runTimeChanged) 				//指令被替代
                 {
                     Axis1.runTimeChanged = false;
-                    Axis1.runTimeStart = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
+                    Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
                 }
             }
             else if (((Axis1.DotRun[RunNum] && Axis1.Busy) || Axis1.DotFlag(RunNum)) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum) && Axis6.DotFlag(RunNum))
@@ -529,7 +527,7 @@ namespace IxroNix.YKM
                 if (Axis1.runTimeChanged) 				//指令被替代
                 {
                     Axis1.runTimeChanged = false;
-                    Axis1.runTimeStart = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
+                    Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue();
                 }
             }
             else if (((Axis1.DotRun[RunNum] && Axis1.Busy) || Axis1.DotFlag(RunNum)) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum) && Axis6.DotFlag(RunNum) && Axis7.DotFlag(RunNum))
