@@ -50,6 +50,11 @@ namespace IxroNix.Data.Main.BaseStructure
         public double Addr
         {
             get { return CH + No / 10.0; }
+            set
+            {
+                CH = (int)Math.Floor(value + 1e-9);
+                No = (int)Math.Round((value - CH) * 10);
+            }
         }
     }
 

@@ -44,6 +44,15 @@ namespace IxroNix.YKM
             }
         }
 
+        //由卡自行控制的输出（定时翻转），共享表 Card_Base.Y_EX 按位号 CH*8+No 记录
+        public unsafe bool Y_EX
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return YK_Controler.CardBase.Bit_Base->Y_EX[ActualAddr.CH * 8 + ActualAddr.No]; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { YK_Controler.CardBase.Bit_Base->Y_EX[ActualAddr.CH * 8 + ActualAddr.No] = value; }
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetTimeOut(double time)
         {

@@ -7,9 +7,11 @@ using YKCat2;
 
 namespace IxroNix.YKM
 {
-    public class YK_Card
+    public unsafe class YK_Card
     {
         public readonly bool IsMaster;
+
+        public readonly uint ID;
 
         public List<YK_Axis> Axis;
 

@@ -5,7 +5,7 @@ using YKCat2;
 
 namespace IxroNix.YKM
 {
-    public static partial class YK_Controler
+    public static unsafe partial class YK_Controler
     {
         /// <summary>
         /// Moves eight axes together to stored point RunNum with one Line8 move. It is meant to be

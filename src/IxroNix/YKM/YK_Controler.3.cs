@@ -4,7 +4,7 @@ using IxroNix.Data;
 namespace IxroNix.YKM
 {
     // 控制主流程,运控控制器(本类中数组均从0开始对应单轴1数据)
-    public static partial class YK_Controler
+    public static unsafe partial class YK_Controler
     {
         /// <summary>
         /// 点位1轴到4轴带开关量完成标志位运行,只开启一次;发布本函数前:
