@@ -43,6 +43,7 @@ namespace IxroNix.YKM.Tests
             PLC.Work += w;
             try
             {
+                PLC.Scan(); seen.Clear();   // settle this handler's slots
                 PLC.Scan();                 // nothing yet
                 a = true; b = true; PLC.Scan();   // rising a, change b
                 PLC.Scan();                 // held: no edge, no change

@@ -34,11 +34,11 @@ namespace IxroNix.YKM
         {
             if (!IsMaster) return;
             YKE_RESULT_CODE r = ProCon.YKM_ReadAxisStatusBase(0, Num, ref Ex->AxisStatus);
-            PLC.ErrProcess("[#" + YK_Controler.Card.ID + "] - [#" + Num + "] 读取轴状态", r, true);
+            PLC.ErrProcess("[#" + Num + "] 读取轴状态", r, true);
             r = ProCon.YKM_ReadAxisStatusPosition(0, Num, ref Ex->AxisStatusPosition);
-            PLC.ErrProcess("[#" + YK_Controler.Card.ID + "] - [#" + Num + "] 读取轴位置", r, true);
+            PLC.ErrProcess("[#" + Num + "] 读取轴位置", r, true);
             r = ProCon.YKM_ReadAxisStatusFollow(0, Num, ref Ex->FollowStatus);
-            PLC.ErrProcess("[#" + YK_Controler.Card.ID + "] - [#" + Num + "] 读取跟随状态", r, true);
+            PLC.ErrProcess("[#" + Num + "] 读取跟随状态", r, true);
             Ex->Active = AxisStatus.active;
             Ex->ActualPosition = AxisStatusPosition.actual_position;
             Ex->AxisVelocity = AxisStatusPosition.actual_velocity;
@@ -55,11 +55,11 @@ namespace IxroNix.YKM
         public void SetBaseParameter()
         {
             YKE_RESULT_CODE r = ProCon.YKM_SetAxisConfigBase(0, Num, Base->AxisConfig);
-            PLC.ErrProcess("[#" + YK_Controler.Card.ID + "] - [#" + Num + "] 设置轴配置", r, true);
+            PLC.ErrProcess("[#" + Num + "] 设置轴配置", r, true);
             r = ProCon.YKM_SetAxisHomeConfig(0, Num, Base->HomeConfig);
-            PLC.ErrProcess("[#" + YK_Controler.Card.ID + "] - [#" + Num + "] 设置回原配置", r, true);
+            PLC.ErrProcess("[#" + Num + "] 设置回原配置", r, true);
             r = ProCon.YKM_SetAxisProfileBase(0, Num, Base->AxisProfile);
-            PLC.ErrProcess("[#" + YK_Controler.Card.ID + "] - [#" + Num + "] 设置运动参数", r, true);
+            PLC.ErrProcess("[#" + Num + "] 设置运动参数", r, true);
             LimitSoftEN = LimitSoftEN;
         }
 
@@ -115,7 +115,7 @@ namespace IxroNix.YKM
             {
                 Ex->LimitSoftEN = value;
                 YKE_RESULT_CODE r = ProCon.YKM_SetAxisSoftLimit(0, Num, value ? YKE_BOOL.YKE_BOOL_TRUE : YKE_BOOL.YKE_BOOL_FALSE, Base->LimitSoftPosPosition, Base->LimitSoftNegPosition);
-                PLC.ErrProcess("[#" + YK_Controler.Card.ID + "] - [#" + Num + "] 设置软限位", r, true);
+                PLC.ErrProcess("[#" + Num + "] 设置软限位", r, true);
             }
         }
 
@@ -130,7 +130,7 @@ namespace IxroNix.YKM
                 if (value && !Ex->Homeing)
                 {
                     YKE_RESULT_CODE r = ProCon.YKM_HomeAxis(0, Num);
-                    PLC.ErrProcess("[#" + YK_Controler.Card.ID + "] - [#" + Num + "] 回原点", r, true);
+                    PLC.ErrProcess("[#" + Num + "] 回原点", r, true);
                     if (r != YKE_RESULT_CODE.YKE_OK) return;
                     Ex->HomeErr = false;
                     IsHomed = false;
