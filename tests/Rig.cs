@@ -16,7 +16,7 @@ namespace IxroNix.YKM.Tests
         public static void Start()
         {
             if (started) return;
-            SimCard.Reset(4, 1);
+            SimCard.Reset(8, 1);
             Assert.Equal("", YK_Controler.Init(ShareMemoryType.Memory, Process, true));
             YK_Controler.Enable = true;
             YK_Controler.X_Bytes = 4;
