@@ -141,7 +141,7 @@ namespace YKCat2
                 {
                     return Invalid;
                 }
-                value = Card.GetBit(c.Outputs, ch, bit) ? YKE_BOOL.YKE_BOOL_TRUE : YKE_BOOL.YKE_BOOL_FALSE;
+                value = Card.GetBit(c.Outputs, ch, bit) || Card.GetBit(c.Hold, ch, bit) ? YKE_BOOL.YKE_BOOL_TRUE : YKE_BOOL.YKE_BOOL_FALSE;
                 return OK;
             }
         }
@@ -175,7 +175,7 @@ namespace YKCat2
         }
 
         /// <summary>
-        /// Records the hold bit; the simulated card never drops outputs, so it changes nothing.
+        /// Holds the output bit on: while held it reads on whatever is written to it.
         /// </summary>
         public static YKE_RESULT_CODE YKM_SetDigitalOutputHold(uint card, uint ch, uint bit, YKE_BOOL hold)
         {
