@@ -143,13 +143,17 @@ namespace YKCat2
 
         /// <summary>
         /// Feeds the encoder count as if the encoder had moved there; compare values passed on
-        /// the way are used up while the compare is running.
+        /// the way are used up while the compare is running. A stopped encoder does not count.
         /// </summary>
         public static void SetEncoderCount(uint pciCard, uint channel, int count)
         {
             lock (Gate)
             {
                 SimChannel s = Channel(Enter(0), pciCard, channel);
+                if (!s.EncoderOn)
+                {
+                    return;
+                }
                 int old = s.Count;
                 s.Count = count;
                 while (s.CompareOn && s.CompareItems.Count > 0)
@@ -177,6 +181,18 @@ namespace YKCat2
                     s.CaptureValue = s.Count;
                     s.Captured = true;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The duty and frequency the PWM channel puts out, or null while it is stopped.
+        /// </summary>
+        public static YKS_PwmConfig? ReadPwm(uint pciCard, uint channel)
+        {
+            lock (Gate)
+            {
+                SimChannel s = Channel(Enter(0), pciCard, channel);
+                return s.PwmOn ? s.Pwm : null;
             }
         }
 
