@@ -32,7 +32,7 @@ static class Program
         WaitFor(() => x.IsHomed);
         Console.WriteLine($"axis 0: power {x.PowerOn}, homed {x.IsHomed}, position {x.Position:0.000}");
 
-        Action jog = () => YK_Controler.JOG(true, x, 0.5);            // the machine program's scan part
+        Action jog = () => YK_Controler.JOG(true, x, 0.5, 500);       // the machine program's scan part
         PLC.Work += jog;
         x.Jog_P = true;
         WaitFor(() => x.Position >= 0.5 && !x.Busy);
@@ -55,6 +55,7 @@ static class Program
         Console.WriteLine($"lamp {lamp.Out}, Y0.01 on card {bit1}, sensor {sensor.Input}, X1.00 {PLC.X[1.00]}");
 
         YK_Controler.Colse();
+        Thread.Sleep(20);
         PLC.Stop();
         Console.WriteLine($"closed: power {x.PowerOn}");
     }

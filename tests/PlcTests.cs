@@ -31,7 +31,7 @@ namespace IxroNix.YKM.Tests
                 Thread.Sleep(20);
                 Assert.Equal(n, order.Count);
             }
-            finally { PLC.InputWork -= i; PLC.Work -= w; PLC.OutputWork -= o; }
+            finally { PLC.InputWork -= i; PLC.Work -= w; PLC.OutputWork -= o; PLC.PLCRun = true; }
         }
 
         [Fact]

@@ -31,6 +31,7 @@ namespace YKCat2
         internal readonly Dictionary<(uint, uint, uint), uint> Sdo = new Dictionary<(uint, uint, uint), uint>();
         internal readonly Dictionary<uint, uint> SdoHandles = new Dictionary<uint, uint>();
         internal readonly Dictionary<(uint, uint), ushort[]> Pdo = new Dictionary<(uint, uint), ushort[]>();
+        internal readonly List<SimPulseModule> PulseModules = new List<SimPulseModule>();
         internal uint NextSdoHandle = 1;
         internal uint LastLink;
         internal YKS_HardEmgProfile Emg;
@@ -145,7 +146,34 @@ namespace YKCat2
                     a.Status.active = 0;
                     a.Link = 0;
                 }
+                RunApi(a);
             }
+            foreach (SimPulseModule m in PulseModules)
+            {
+                m.Step(this);
+            }
+        }
+
+        /// <summary>
+        /// Runs a loaded api buffer: once the axis is idle the next stroke starts, alternating
+        /// between ApiA and ApiB; the buffer ends when empty or when the axis cannot move.
+        /// </summary>
+        internal void RunApi(SimAxis a)
+        {
+            if (a.ApiRunning == 0 || a.Status.active != 0)
+            {
+                return;
+            }
+            if (a.ApiCount == 0 || CanMove(a) != YKE_RESULT_CODE.YKE_OK)
+            {
+                a.ApiRunning = 0;
+                return;
+            }
+            double target = a.ApiToB ? a.ApiB : a.ApiA;
+            a.ApiToB = !a.ApiToB;
+            a.ApiCount--;
+            Begin(a, 1, target, Math.Abs(target - a.Position) / Speed(a, a.ApiVelocity) * 1000.0, 0.0, 0);
+            CheckLimits();
         }
 
         /// <summary>
@@ -238,7 +266,7 @@ namespace YKCat2
 
         /// <summary>
         /// Stops at the current position, with every axis of the same multi-axis move. A homing
-        /// that is cut short reports home_error.
+        /// that is cut short reports home_error; a running api buffer ends.
         /// </summary>
         internal void Stop(SimAxis a)
         {
@@ -246,6 +274,7 @@ namespace YKCat2
             {
                 return;
             }
+            a.ApiRunning = 0;
             uint link = a.Link;
             if (a.Status.active == 2)
             {
@@ -327,11 +356,16 @@ namespace YKCat2
         internal double SoftNeg;
         internal uint ApiRunning;
         internal uint ApiCount;
+        internal double ApiA;
+        internal double ApiB;
+        internal double ApiVelocity;
+        internal bool ApiToB;
     }
 
     internal sealed class SimGroup
     {
         internal readonly Queue<GroupItem> Queue = new Queue<GroupItem>();
+        internal int Capacity = Card.GroupCapacity;
         internal bool Started;
         internal bool Paused;
         internal double HeadStart;

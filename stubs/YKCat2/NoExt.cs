@@ -2,8 +2,7 @@
 namespace YKCat2
 {
     /// <summary>
-    /// Api buffer (reciprocating moves) per axis. Nothing in the simulation fills the buffer, so
-    /// it only reports and clears its state.
+    /// Api buffer (reciprocating moves) per axis, filled by SimCard.LoadApiBuffer.
     /// </summary>
     public static class NoExt
     {

@@ -627,6 +627,38 @@ namespace YKCat2
         }
 
         //------------------------------------------------------------------ groups
+        /// <summary>
+        /// Sets the group up over existing, distinct axes with a queue of bufferSize items; the
+        /// queue is emptied and the group is idle with done = 1. The simulated card has no
+        /// kinematic transform, so kin must be false.
+        /// </summary>
+        public static YKE_RESULT_CODE YKM_SetGroupConfig(uint card, uint group, uint[] axes, uint bufferSize, YKE_BOOL kin)
+        {
+            lock (SimCard.Gate)
+            {
+                Card c = SimCard.Enter(card);
+                if (c == null || axes == null || axes.Length == 0 || bufferSize == 0 || bufferSize > int.MaxValue || kin != YKE_BOOL.YKE_BOOL_FALSE)
+                {
+                    return Invalid;
+                }
+                for (int i = 0; i < axes.Length; i++)
+                {
+                    if (c.Axis(axes[i]) == null || Array.IndexOf(axes, axes[i]) != i)
+                    {
+                        return Invalid;
+                    }
+                }
+                SimGroup g = c.Group(group);
+                g.Queue.Clear();
+                g.Capacity = (int)bufferSize;
+                g.Started = false;
+                g.Paused = false;
+                g.RunningMark = 0;
+                g.Done = 1;
+                return OK;
+            }
+        }
+
         public static YKE_RESULT_CODE YKM_GroupDelay(uint card, uint group, YKS_GroupDelayConfig config)
         {
             lock (SimCard.Gate)
@@ -659,7 +691,7 @@ namespace YKCat2
 
         static YKE_RESULT_CODE Add(SimGroup g, GroupItem item)
         {
-            if (g.Queue.Count >= Card.GroupCapacity)
+            if (g.Queue.Count >= g.Capacity)
             {
                 return YKE_RESULT_CODE.YKE_ERR_BUFFER_FULL;
             }
@@ -753,7 +785,7 @@ namespace YKCat2
                 status.running = g.Started && !g.Paused ? 1u : 0u;
                 status.done = g.Done;
                 status.running_mark = g.RunningMark;
-                status.buffer_idel = (uint)(Card.GroupCapacity - g.Queue.Count);
+                status.buffer_idel = (uint)(g.Capacity - g.Queue.Count);
                 return OK;
             }
         }
@@ -1083,6 +1115,28 @@ namespace YKCat2
                     return Invalid;
                 }
                 c.Pdo[(slave, index)] = data[..(int)length];
+                return OK;
+            }
+        }
+
+        /// <summary>
+        /// Reads length words of slave/index (0 past what was written); a simulated pulse module
+        /// (SimCard.AddPulseModule) keeps its input image there.
+        /// </summary>
+        public static YKE_RESULT_CODE YKM_ReadPDOIndex(uint card, YKE_NODE node, uint slave, uint index, ushort[] data, uint length)
+        {
+            lock (SimCard.Gate)
+            {
+                Card c = SimCard.Enter(card);
+                if (c == null || data == null || length > data.Length)
+                {
+                    return Invalid;
+                }
+                c.Pdo.TryGetValue((slave, index), out ushort[] value);
+                for (int i = 0; i < length; i++)
+                {
+                    data[i] = value != null && i < value.Length ? value[i] : (ushort)0;
+                }
                 return OK;
             }
         }

@@ -133,11 +133,46 @@ namespace YKCat2
             }
         }
 
+        /// <summary>
+        /// Loads the axis's api buffer as a host program would: strokes moves at velocity,
+        /// alternating to a and b, run one after another until done or NEM_StopApiBuffer.
+        /// NEM_ReadApiBufferStatus reports running and the count of strokes not yet started.
+        /// </summary>
+        public static void LoadApiBuffer(uint axis, double a, double b, double velocity, uint strokes)
+        {
+            lock (Gate)
+            {
+                Card c = Enter(0);
+                SimAxis s = Axis(c, axis);
+                c.Stop(s);
+                s.ApiA = a;
+                s.ApiB = b;
+                s.ApiVelocity = velocity;
+                s.ApiToB = false;
+                s.ApiCount = strokes;
+                s.ApiRunning = 1;
+                c.RunApi(s);
+            }
+        }
+
         public static void SetBusStatus(YKE_BUS_STATUS status)
         {
             lock (Gate)
             {
                 Enter(0).Bus = status;
+            }
+        }
+
+        /// <summary>
+        /// Puts a 4-axis pulse module on the bus as this slave (see SimPulseModule for its PDO
+        /// and SDO layout).
+        /// </summary>
+        public static void AddPulseModule(uint slave, uint mainIndex, uint inIndex, uint outIndex)
+        {
+            lock (Gate)
+            {
+                Card c = Enter(0);
+                c.PulseModules.Add(new SimPulseModule(slave, mainIndex, inIndex, outIndex, c.Time));
             }
         }
 

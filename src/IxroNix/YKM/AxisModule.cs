@@ -178,6 +178,32 @@ namespace IxroNix.YKM
 
             public ulong Unit;
             internal unsafe fixed byte Reserved[128];
+
+            /// <summary>
+            /// 轴名称：存于 Reserved，UTF-8，以 0 结尾（最多 127 字节）
+            /// </summary>
+            public string Name
+            {
+                get
+                {
+                    fixed (byte* p = Reserved)
+                    {
+                        int n = 0;
+                        while (n < 127 && p[n] != 0) n++;
+                        return System.Text.Encoding.UTF8.GetString(p, n);
+                    }
+                }
+                set
+                {
+                    byte[] b = System.Text.Encoding.UTF8.GetBytes(value ?? "");
+                    int n = Math.Min(b.Length, 127);
+                    fixed (byte* p = Reserved)
+                    {
+                        for (int i = 0; i < n; i++) p[i] = b[i];
+                        p[n] = 0;
+                    }
+                }
+            }
         }
 
 
@@ -195,8 +221,66 @@ namespace IxroNix.YKM
         public readonly uint OutGIndex;// 配置参数用的
         public readonly uint MainIndex;// 配置参数用的
 
+        /// <summary>
+        /// 脉冲轴模块（4 轴）：uIndex 从站号，InGIndex/OutGIndex 为 PDO 输入/输出起始索引，MainIndex 为
+        /// 参数的 SDO 主索引。模块按建立次序编号；4 个 XB_Axis 的 Num 为 Axis 表中的全局序号，AxisNum 为 0~3。
+        /// 主站把输入读取和各轴的 RunCycle 挂到扫描上。
+        /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static unsafe T1[] G_ArrayCopy<T0, T1>(T0[] o)
+        public AxisModule(ShareMemoryType MemoryType, string ProcessName, bool IsMaster, uint uIndex, uint InGIndex, uint OutGIndex, uint MainIndex)
+        {
+            Num = Module.Count;
+            this.uIndex = uIndex;
+            this.InGIndex = InGIndex;
+            this.OutGIndex = OutGIndex;
+            this.MainIndex = MainIndex;
+            // The taught points and the parameters are kept, like the card's axis tables; the
+            // parameter table has a record for every Num up to this module's last axis.
+            AxisData = new PlcBase<AxisStruct>(MemoryType, ProcessName, "AxisModule" + Num + "_AxisData", 4, IsMaster, IsMaster);
+            AxisIn = new PlcBase<AxissInStruct>(MemoryType, ProcessName, "AxisModule" + Num + "_AxisIn", 1, IsMaster);
+            AxisOut = new PlcBase<AxisOutStruct>(MemoryType, ProcessName, "AxisModule" + Num + "_AxisOut", 4, IsMaster);
+            AxisParameter = new PlcBase<AxissParameterStruct>(MemoryType, ProcessName, "AxisModule" + Num + "_AxisParameter", Axis.Count + 4, IsMaster, IsMaster);
+            Module.Add(this);
+            for (int i = 0; i < 4; i++)
+            {
+                Axis.Add(new XB_Axis(Axis.Count, i, this));
+            }
+            if (IsMaster)
+            {
+                PLC.InputWork += OnInputWork;
+                PLC.OutputWork += OnOutputWork;
+            }
+        }
+
+        /// <summary>
+        /// 每次扫描读入模块的输入映像（AxissInStruct 的 48 字节）
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void OnInputWork()
+        {
+            ushort[] Data = new ushort[sizeof(AxissInStruct) / 2];
+            YKE_RESULT_CODE result = ProCon.YKM_ReadPDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, InGIndex, Data, (uint)Data.Length);
+            PLC.ErrProcess("YKM_ReadPDOIndex", result, true);
+            fixed (ushort* p = Data)
+            {
+                Buffer.MemoryCopy(p, AxisIn.Bit_Base, sizeof(AxissInStruct), sizeof(AxissInStruct));
+            }
+        }
+
+        /// <summary>
+        /// 每次扫描处理本模块各轴（回原、到位、超时复位）
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void OnOutputWork()
+        {
+            for (int i = 0; i < Axis.Count; i++)
+            {
+                if (Axis[i].Module == this) Axis[i].RunCycle();
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static unsafe T1[] G_ArrayCopy<T0, T1>(T0[] o)
             where T0 : unmanaged
             where T1 : unmanaged
         {
@@ -260,22 +344,22 @@ namespace IxroNix.YKM
             {
                 if (YK_Axis.JOG_Fast_Flag == true)
                 {
-                    Vmove(Axis, YKE_DIRECTION.YK_BACKWARD, Axis.Jog_Fast, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YK_FORWARD, Axis.Jog_Fast, (ushort)Axis.Acc);
                 }
                 else
                 {
-                    Vmove(Axis, YKE_DIRECTION.YK_BACKWARD, Axis.Jog_Slow, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YK_FORWARD, Axis.Jog_Slow, (ushort)Axis.Acc);
                 }
             }
             if (DF(T[InternalTimAddr + 1].Out))
             {
                 if (YK_Axis.JOG_Fast_Flag == true)
                 {
-                    Vmove(Axis, YKE_DIRECTION.YK_FORWARD, Axis.Jog_Fast, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YK_BACKWARD, Axis.Jog_Fast, (ushort)Axis.Acc);
                 }
                 else
                 {
-                    Vmove(Axis, YKE_DIRECTION.YK_FORWARD, Axis.Jog_Slow, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YK_BACKWARD, Axis.Jog_Slow, (ushort)Axis.Acc);
                 }
             }
 
@@ -310,15 +394,15 @@ namespace IxroNix.YKM
             // A new command is refused while Start is still set from the previous one, or while
             // homing or position reset is active; the caller gets false and must retry on a later
             // scan.
-            if (Axis.Module.AxisOut.Bit_Base[Axis.Num].OutBit[(int)AxisModule.OutputIndex.Start])
+            if (Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Start])
             {
                 return false;
             }
-            if (Axis.Module.AxisOut.Bit_Base[Axis.Num].OutBit[(int)AxisModule.OutputIndex.Homeing])
+            if (Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing])
             {
                 return false;
             }
-            if (Axis.Module.AxisOut.Bit_Base[Axis.Num].OutBit[(int)AxisModule.OutputIndex.ResetPosition])
+            if (Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.ResetPosition])
             {
                 return false;
             }
@@ -344,7 +428,7 @@ namespace IxroNix.YKM
             Axis.VelocityMode = true;
             // Start is raised only after speed, direction and mode are written, so it is never set
             // with the previous command's settings.
-            Axis.Module.AxisOut.Bit_Base[Axis.Num].OutBit[(int)AxisModule.OutputIndex.Start] = true;
+            Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] = true;
             Axis.MarkStarted();
             Axis.homingActive = true;
 
@@ -369,11 +453,11 @@ namespace IxroNix.YKM
             {
                 return false;
             }
-            if (Axis.Module.AxisOut.Bit_Base[Axis.Num].OutBit[(int)AxisModule.OutputIndex.Start])
+            if (Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Start])
             {
                 return false;
             }
-            if (Axis.Module.AxisOut.Bit_Base[Axis.Num].OutBit[(int)AxisModule.OutputIndex.Homeing])
+            if (Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing])
             {
                 // A set Homeing output blocks the move only while CheckHoming returns false.
                 if (!Axis.CheckHoming())
@@ -381,7 +465,7 @@ namespace IxroNix.YKM
                     return false;
                 }
             }
-            if (Axis.Module.AxisOut.Bit_Base[Axis.Num].OutBit[(int)AxisModule.OutputIndex.ResetPosition])
+            if (Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.ResetPosition])
             {
                 return false;
             }
@@ -419,7 +503,7 @@ namespace IxroNix.YKM
                 Axis.homingActive = true;
                 // DotMove subtracts this timestamp to compute runTime.
                 Axis.SetRunCounter(GetTimestamp());
-                Axis.Module.AxisOut.Bit_Base[Axis.Num].OutBit[(int)AxisModule.OutputIndex.Start] = true;
+                Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] = true;
                 Axis.MarkStarted();
 
                 return true;
@@ -430,7 +514,7 @@ namespace IxroNix.YKM
                 Axis.AbsPositionMode = true;
                 Axis.homingActive = true;
                 Axis.SetRunCounter(GetTimestamp());
-                Axis.Module.AxisOut.Bit_Base[Axis.Num].OutBit[(int)AxisModule.OutputIndex.Start] = true;
+                Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] = true;
                 Axis.MarkStarted();
 
                 return true;

@@ -149,7 +149,7 @@ namespace IxroNix.YKM
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Path_Param()
         {
-            YK_Controler.Groups[GroupIndex].InitGroup(false, 4096);
+            YK_Controler.Groups[(int)GroupIndex].InitGroup(false, 4096);
         }
 
 

@@ -52,7 +52,7 @@ namespace IxroNix.YKM
         /// <summary>
         /// Read group status
         /// </summary>
-        public YKCat2.YKS_GroupStatusBase GroupStatus
+        public unsafe YKCat2.YKS_GroupStatusBase GroupStatus
         {
             // This returns the status cached in the shared DisBase array at GroupIndex, which only
             // GetState refreshes, so it may be stale until GetState is called. GroupIndex must be
@@ -149,7 +149,7 @@ namespace IxroNix.YKM
                         // Other modes go through unchanged as the compare mode, with the output
                         // mode at its default and no pulse count or on/off times. single_time_dist
                         // keeps its default here.
-                        ydd.cmp_mode = Mode;
+                        ydd.cmp_mode = (YKCat2.YKE_GROUP_COMPARE_MODE)Mode;
                         ydd.out_mode = default(YKCat2.YKE_GROUP_DO_MODE);
                         ydd.number = 0;
                         ydd.time_dist_on = 0;
@@ -190,7 +190,7 @@ namespace IxroNix.YKM
         /// <summary>
         /// read the state of the group
         /// </summary>
-        public void GetState()
+        public unsafe void GetState()
         {
             // The read writes straight into the shared Bit_Base entry, so every later read of
             // GroupStatus, Busy, GetFreeBuffer and GetCurMark sees this snapshot.

@@ -46,6 +46,17 @@ namespace IxroNix.YKM
             // duplicates are kept.
             this.Axiss.AddRange(Axiss);
         }
+
+        /// <summary>
+        /// 初始化板卡轴组：按轴列表和缓冲区大小重新配置，缓冲清空
+        /// </summary>
+        /// <param name="Kin">是否启用运动学变换</param>
+        /// <param name="BufferSize">缓冲区大小</param>
+        public void InitGroup(bool Kin, uint BufferSize)
+        {
+            YKCat2.YKE_RESULT_CODE r = YKCat2.ProCon.YKM_SetGroupConfig(0, groupIndex, Axiss.ToArray(), BufferSize, Kin ? YKCat2.YKE_BOOL.YKE_BOOL_TRUE : YKCat2.YKE_BOOL.YKE_BOOL_FALSE);
+            PLC.ErrProcess("InitGroup", r);
+        }
         
         /// <summary>
         /// 坐标系同步实时数据输出比较位置基准模式
@@ -66,6 +77,12 @@ namespace IxroNix.YKM
             [DescriptionAttribute("以下一段起点为参考移动指定距离单脉冲输出(用户单位)")] YKE_GROUP_COMPARE_COMPLETED_DIST_PULSE,
             [DescriptionAttribute("以下一段起点为参考移动指定时间单脉冲输出(用户单位)")] YKE_GROUP_COMPARE_COMPLETED_TIME_PULSE,
             [DescriptionAttribute("以下一段起点为参考移动指定距离交替输出(用户单位)")] YKE_GROUP_COMPARE_COMPLETED_DIST_ALTERNATE,
+            [DescriptionAttribute("到达点位后单脉冲输出")] POINT_ON,
+            [DescriptionAttribute("经过点位后单脉冲输出")] PASS_ON,
+            [DescriptionAttribute("到达点位后脉冲串输出")] POINT_PLUSE,
+            [DescriptionAttribute("按指定时间/距离单脉冲输出")] SINGLE_TIME_DIST,
+            [DescriptionAttribute("经过点位后按指定时间/距离单脉冲输出")] AT_SINGLE_TIME_DIST,
+            [DescriptionAttribute("按指定时间/距离脉冲串输出(点划线)")] DASH,
         }
     }
 }

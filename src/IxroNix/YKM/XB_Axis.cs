@@ -76,6 +76,47 @@ namespace IxroNix.YKM
             get { return Module.AxisParameter.Bit_Base[Num].Unit; }
             set { if (Module.AxisParameter.Bit_Base[Num].Unit != value) Module.AxisParameter.Bit_Base[Num].Unit = value; }
         }
+        /// <summary>
+        /// 细分数、转动距离、最大速度、JOG速度：第 Num 条参数记录中按 AxisNum 取 4 轴数组的一项
+        /// </summary>
+        public uint Subdivide
+        {
+            get { return Module.AxisParameter.Bit_Base[Num].Subdivide[AxisNum]; }
+            set { if (Subdivide != value) Module.AxisParameter.Bit_Base[Num].Subdivide[AxisNum] = value; }
+        }
+        public double TurnDistance
+        {
+            get { return Module.AxisParameter.Bit_Base[Num].TurnDistance[AxisNum]; }
+            set { if (TurnDistance != value) Module.AxisParameter.Bit_Base[Num].TurnDistance[AxisNum] = value; }
+        }
+        public double MaxVelocity
+        {
+            get { return Module.AxisParameter.Bit_Base[Num].MaxVelocity[AxisNum]; }
+            set { if (MaxVelocity != value) Module.AxisParameter.Bit_Base[Num].MaxVelocity[AxisNum] = value; }
+        }
+        public double Jog_Fast
+        {
+            get { return Module.AxisParameter.Bit_Base[Num].Jog_Fast[AxisNum]; }
+            set { if (Jog_Fast != value) Module.AxisParameter.Bit_Base[Num].Jog_Fast[AxisNum] = value; }
+        }
+        public double Jog_Slow
+        {
+            get { return Module.AxisParameter.Bit_Base[Num].Jog_Slow[AxisNum]; }
+            set { if (Jog_Slow != value) Module.AxisParameter.Bit_Base[Num].Jog_Slow[AxisNum] = value; }
+        }
+
+        /// <summary>
+        /// 模块参数（SDO，主索引 MainIndex）：子索引排列同 AxisParameter[26]，PulseMode、StopTime
+        /// 为模块共用的 0、1，其余每轴 6 个（StartSpeed..Scaling）从 2 + AxisNum * 6 起。
+        /// 读不到有效值时为 0。
+        /// </summary>
+        public uint GetAxisPara(AxisModule.AxisPara Para)
+        {
+            uint subIndex = Para <= AxisModule.AxisPara.StopTime ? (uint)Para : (uint)(2 + AxisNum * 6 + (Para - AxisModule.AxisPara.StartSpeed));
+            uint value;
+            Module.ReadSdo(uIndex, MainIndex, subIndex, out value);
+            return value;
+        }
 
         #region ro属性
         /// <summary>
@@ -112,6 +153,32 @@ namespace IxroNix.YKM
 
         public bool Jog_P { get { return Module.AxisData.Bit_Base[AxisNum].Jog_P; } set { if (Jog_P != value) Module.AxisData.Bit_Base[AxisNum].Jog_P = value; } }
         public bool Jog_N { get { return Module.AxisData.Bit_Base[AxisNum].Jog_N; } set { if (Jog_N != value) Module.AxisData.Bit_Base[AxisNum].Jog_N = value; } }
+        #endregion
+
+        #region IO输入/InBit
+        /// <summary>
+        /// 模块输入映像（AxisIn 唯一一条记录）中本轴的输入字，位号见 AxisModule.InputIndex
+        /// </summary>
+        private bool InBit(AxisModule.InputIndex Index) { return (Module.AxisIn.Bit_Base->InBit[AxisNum] & (1 << (int)Index)) != 0; }
+        /// <summary>
+        /// 脉冲状态：输入位 1、2
+        /// </summary>
+        public AxisModule.PulseStatus Status { get { return (AxisModule.PulseStatus)((Module.AxisIn.Bit_Base->InBit[AxisNum] >> (int)AxisModule.InputIndex.PulseStatusFlag1) & 3); } }
+        public bool LimitSwitchPos { get { return InBit(AxisModule.InputIndex.PositiveLimit); } }
+        public bool LimitSwitchNeg { get { return InBit(AxisModule.InputIndex.NegativeLimit); } }
+        public bool LocationArrival { get { return InBit(AxisModule.InputIndex.LocationArrival); } }
+        /// <summary>
+        /// 模块回原完成（输入位 IsHomed）
+        /// </summary>
+        private bool GetHomingFlag() { return InBit(AxisModule.InputIndex.IsHomed); }
+        /// <summary>
+        /// 回原输出仍在时，模块已回原才可定位（原点偏移）
+        /// </summary>
+        internal bool CheckHoming() { return GetHomingFlag(); }
+        /// <summary>
+        /// 当前位置：PositionSpeed 每轴两项（位置、速度），位置为第 AxisNum * 2 项
+        /// </summary>
+        public double Position { get { return Int32ToTargetPosition(Module.AxisIn.Bit_Base->PositionSpeed[AxisNum * 2]); } }
         #endregion
 
         #region IO输出/OutBit
@@ -280,6 +347,34 @@ namespace IxroNix.YKM
             unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 3), Data, (uint)Data.Length); }
             PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
         }
+        internal void WriteOutBits()
+        {
+            ushort[] Data = new ushort[] { Module.AxisOut.Bit_Base[AxisNum].OutBit.Byte[0] };
+            YKE_RESULT_CODE Result;
+            // The output bits are word 0 of the axis's 6-word block (word 1 is unused).
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 0), Data, (uint)Data.Length); }
+            PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
+        }
+        internal void WriteRunVelocity()
+        {
+            ushort[] Data = AxisModule.G_ArrayCopy<uint, ushort>(new uint[] { Module.AxisOut.Bit_Base[AxisNum].RunVelocity });
+            YKE_RESULT_CODE Result;
+            // The run velocity is entry 4 of the axis's block, two words, low word first.
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 4), Data, (uint)Data.Length); }
+            PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
+        }
+        internal void WriteRunPosition()
+        {
+            ushort[] Data = AxisModule.G_ArrayCopy<int, ushort>(new int[] { Module.AxisOut.Bit_Base[AxisNum].RunPosition });
+            YKE_RESULT_CODE Result;
+            // The run position is entry 5 of the axis's block, two words, low word first.
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 5), Data, (uint)Data.Length); }
+            PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
+        }
+        /// <summary>
+        /// 启动位已置：把输出位写给模块
+        /// </summary>
+        internal void MarkStarted() { WriteOutBits(); }
         #endregion
 
         #region 原点复归
@@ -288,6 +383,12 @@ namespace IxroNix.YKM
         #endregion
 
         #region IO批量运动定位
+        /// <summary>
+        /// 点位表：AxisData 第 AxisNum 条记录
+        /// </summary>
+        public bool* DotRun { get { return Module.AxisData.Bit_Base[AxisNum].DotRun; } }
+        public double* DotPosition { get { return Module.AxisData.Bit_Base[AxisNum].DotPosition; } }
+        public double* DotMaxVel { get { return Module.AxisData.Bit_Base[AxisNum].DotMaxVel; } }
         public void DotRunReset()
         { for (int i = 0; i < DotCount; i++)DotRun[i] = false; }
         /// <summary>
@@ -327,7 +428,7 @@ namespace IxroNix.YKM
         public ulong RunTime { get { return runTime; } }
 
         private ulong runCounter;
-        internal bool runCounterChanged;
+        internal bool timingActive;
 
         internal ulong GetRunCounter()
         {
@@ -338,7 +439,7 @@ namespace IxroNix.YKM
         {
             // The flag stays raised; GetRunCounter does not clear it.
             runCounter = value;
-            runCounterChanged = true;
+            timingActive = true;
         }
         internal ulong runTime;
         #endregion

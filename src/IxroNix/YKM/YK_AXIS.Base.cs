@@ -75,6 +75,7 @@ namespace IxroNix.YKM
         {
             Ex->Busy = true;
             linkedAxes = Linked;
+            SetRunTimeValue(StopWatch.GetTimestamp());
         }
 
         public YKS_AxisStatusBase AxisStatus => Ex->AxisStatus;

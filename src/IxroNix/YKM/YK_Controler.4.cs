@@ -22,9 +22,8 @@ namespace IxroNix.YKM
             if (Axis1.DotFlag(RunNum) && Axis2.DotFlag(RunNum) && Axis3.DotFlag(RunNum) && Axis4.DotFlag(RunNum) && Axis5.DotFlag(RunNum) && Axis6.DotFlag(RunNum))
             {
                 Axis1.DotRunReset(); Axis2.DotRunReset(); Axis3.DotRunReset(); Axis4.DotRunReset(); Axis5.DotRunReset(); Axis6.DotRunReset();
-                // Backdates runTime by the stored run time, so the timer carries on from the
-                // accumulated value instead of restarting at zero. For example, stored 500 ticks
-                // at timestamp 10000 gives a start of 9500.
+                // runTime is the time since the move was issued: GetRunTimeValue() holds its start
+                // timestamp. For example, a start of 9500 at timestamp 10000 gives 500 ticks.
                 if (Axis1.runTimeChanged) { Axis1.runTimeChanged = false; Axis1.runTime = StopWatch.GetTimestamp() - Axis1.GetRunTimeValue(); }
                 return;
             }

@@ -49,6 +49,7 @@ namespace IxroNix.YKM
                 AxisBase = new PlcBase<Axis_Base>(MemoryType, ProcessName, "AxisBase", 128, IsMaster, IsMaster);
                 AxisExBase = new PlcBase<AxisEx_Base>(MemoryType, ProcessName, "AxisExBase", 128, IsMaster);
                 DisBase = new PlcBase<Dis_Base>(MemoryType, ProcessName, "DisBase", 100, IsMaster);
+                Groups = new List<Group>();                                     //轴组：程序按 GroupIndex 顺序加入 ToGroup()
                 //************************************************
                 AxisLifeBase = new PlcBase<Life_Base>(MemoryType, ProcessName, "AxisLifeBase", 128, IsMaster, IsMaster);
                 UvLifeBase = new PlcBase<Life_Base>(MemoryType, ProcessName, "UvLifeBase", 20, IsMaster, IsMaster);
@@ -282,8 +283,8 @@ namespace IxroNix.YKM
             if (Axis.DotFlag(RunNum))				//点 开始------
             {
                 Axis.DotRunReset();
-                // Rebases the start time so that the elapsed time (now minus runTime) equals
-                // GetRunTimeValue() and carries on from it.
+                // runTime is the time since the move was issued (GetRunTimeValue() holds its start
+                // timestamp), recorded once per arrival.
                 if (Axis.runTimeChanged) 				//指令被替代
                 {
                     Axis.runTimeChanged = false;
