@@ -34,6 +34,7 @@ static class Program
 
         Action jog = () => YK_Controler.JOG(true, x, 0.5, 500);       // the machine program's scan part
         PLC.Work += jog;
+        Thread.Sleep(20);                                             // its edges settle first
         x.Jog_P = true;
         WaitFor(() => x.Position >= 0.5 && !x.Busy);
         x.Jog_P = false;
@@ -46,6 +47,15 @@ static class Program
         WaitFor(() => !x.Busy);
         Console.WriteLine($"moved to {x.Position:0.000}");
 
+        unsafe { x.DotPosition[1] = 25; x.DotMaxVel[1] = 200; }       // taught point 1 of axis 0
+        bool start = true;
+        Action dot = () => { YK_Controler.Dot_PRun(x, (ushort)1, true, start); start = false; };
+        PLC.Work += dot;                                              // the step, once per scan
+        Thread.Sleep(20);
+        WaitFor(() => !PLC.DotBusy);
+        PLC.Work -= dot;
+        Console.WriteLine($"taught point 1: {x.Position:0.000}, DotFlag {x.DotFlag(1)}, run time {x.RunTime * 1000.0 / Stopwatch.Frequency:0} ms");
+
         lamp.Out = true;
         PLC.Y[0.01] = true;                                           // written by the scan
         SimCard.SetInput(2, 0, true);                                 // a part arrives at the sensor
@@ -53,6 +63,19 @@ static class Program
         YKE_BOOL bit1 = default;
         ProCon.YKM_ReadDigitalOutputBit(0, 0, 1, ref bit1);
         Console.WriteLine($"lamp {lamp.Out}, Y0.01 on card {bit1}, sensor {sensor.Input}, X1.00 {PLC.X[1.00]}");
+
+        var valve = new DigitalOutput(1, 0.02);                       // glue valve, card byte 0 bit 2
+        YK_Controler.Card.ControlerY.Add(valve);
+        valve.Y_EX = true;                                            // driven by the card's group, read back into Y
+        var glue = new DispensingXYZ(0, x, YK_Controler.Card.Axis[1], YK_Controler.Card.Axis[2]);
+        YK_Controler.Groups.Add(glue.ToGroup());                      // Groups[GroupIndex]
+        glue.Path_Param();                                            // card group over axes 0,1,2, buffer 4096
+        glue.Output_Out(valve, true, 0, Group.GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_START_IMMEDIATELY, mark: 1);
+        glue.BufDelay(200, 2);                                        // glue for 200 ms
+        glue.Output_Out(valve, false, 0, Group.GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_START_IMMEDIATELY, mark: 3);
+        glue.Execute();
+        WaitFor(glue.CheckBufferOK);
+        Console.WriteLine($"dispensed: valve {PLC.Y[0.02]}, mark {glue.GetCurMark()}, free {glue.GetFreeBuffer()}");
 
         YK_Controler.Colse();
         Thread.Sleep(20);
