@@ -252,6 +252,7 @@ namespace IxroNix.YKM.Tests
             a.PowerOn = false;                               // refused when not powered
             Rig.Scan(2);
             Assert.False(YK_Controler.PMove(a, 200, 5, YK_Controler.Posi_Mode.绝对));
+            Assert.EndsWith("YKE_ERR_AXIS_NOT_POWERED", PLC.LastErr);     // reported and kept
         }
 
         [Fact]

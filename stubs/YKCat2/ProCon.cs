@@ -13,76 +13,109 @@ namespace YKCat2
         const YKE_RESULT_CODE OK = YKE_RESULT_CODE.YKE_OK;
         const YKE_RESULT_CODE Invalid = YKE_RESULT_CODE.YKE_ERR_INVALID_PARAM;
 
-        //------------------------------------------------------------------ system
-        public static YKE_RESULT_CODE YKM_GetSysProfile(uint card, ref YKS_SysProfile profile)
+        //------------------------------------------------------------------ helpers
+        /// <summary>
+        /// A call's body that fills the call's ref result.
+        /// </summary>
+        delegate YKE_RESULT_CODE RefBody<TOn, T>(TOn on, ref T result);
+
+        /// <summary>
+        /// Under the lock, brings the card up to the present and runs body on it; Invalid when
+        /// card is not 0 or valid is false.
+        /// </summary>
+        static YKE_RESULT_CODE OnCard(uint card, bool valid, Func<Card, YKE_RESULT_CODE> body)
         {
             lock (SimCard.Gate)
             {
                 Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
-                profile.config_name = (sbyte*)Card.Name;
-                profile.config_axis_num = (uint)c.Axes.Length;
-                return OK;
+                return c == null || !valid ? Invalid : body(c);
             }
+        }
+
+        static YKE_RESULT_CODE OnCard(uint card, Func<Card, YKE_RESULT_CODE> body)
+        {
+            return OnCard(card, true, body);
+        }
+
+        static YKE_RESULT_CODE OnCard<T>(uint card, bool valid, ref T result, RefBody<Card, T> body)
+        {
+            lock (SimCard.Gate)
+            {
+                Card c = SimCard.Enter(card);
+                return c == null || !valid ? Invalid : body(c, ref result);
+            }
+        }
+
+        static YKE_RESULT_CODE OnCard<T>(uint card, ref T result, RefBody<Card, T> body)
+        {
+            return OnCard(card, true, ref result, body);
+        }
+
+        /// <summary>
+        /// OnCard for an axis; Invalid when the axis does not exist.
+        /// </summary>
+        static YKE_RESULT_CODE OnAxis(uint card, uint axis, Func<Card, SimAxis, YKE_RESULT_CODE> body)
+        {
+            return OnCard(card, c => c.Axis(axis) is SimAxis a ? body(c, a) : Invalid);
+        }
+
+        static YKE_RESULT_CODE OnAxis<T>(uint card, uint axis, ref T result, RefBody<SimAxis, T> body)
+        {
+            return OnCard(card, ref result, (c, ref r) => c.Axis(axis) is SimAxis a ? body(a, ref r) : Invalid);
+        }
+
+        /// <summary>
+        /// OnCard for a PCI channel; Invalid when the sub-card or channel does not exist.
+        /// </summary>
+        static YKE_RESULT_CODE OnChannel(uint card, uint pci, uint channel, Func<SimChannel, YKE_RESULT_CODE> body)
+        {
+            return OnCard(card, c => c.Channel(pci, channel) is SimChannel s ? body(s) : Invalid);
+        }
+
+        static YKE_RESULT_CODE OnChannel<T>(uint card, uint pci, uint channel, ref T result, RefBody<SimChannel, T> body)
+        {
+            return OnCard(card, ref result, (c, ref r) => c.Channel(pci, channel) is SimChannel s ? body(s, ref r) : Invalid);
+        }
+
+        static bool IsIoBit(uint ch, uint bit)
+        {
+            return ch < Card.IoBytes && bit <= 7;
+        }
+
+        static YKE_BOOL YkBool(bool on)
+        {
+            return on ? YKE_BOOL.YKE_BOOL_TRUE : YKE_BOOL.YKE_BOOL_FALSE;
+        }
+
+        //------------------------------------------------------------------ system
+        public static YKE_RESULT_CODE YKM_GetSysProfile(uint card, ref YKS_SysProfile profile)
+        {
+            return OnCard(card, ref profile, (c, ref p) =>
+            {
+                p.config_name = (sbyte*)Card.Name;
+                p.config_axis_num = (uint)c.Axes.Length;
+                return OK;
+            });
         }
 
         public static YKE_RESULT_CODE YKM_GetCardNumPCI(uint card, ref uint count)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
-                count = c.PciCards;
-                return OK;
-            }
+            return OnCard(card, ref count, (c, ref n) => { n = c.PciCards; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_ReadBusStatus(uint card, YKE_NODE node, ref YKS_BusStatus status)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
-                status.bus_status = c.Bus;
-                return OK;
-            }
+            return OnCard(card, ref status, (c, ref s) => { s.bus_status = c.Bus; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_SysWarmReset(uint card, YKE_NODE node)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
-                c.Bus = YKE_BUS_STATUS.YKE_BUS_RUN;
-                return OK;
-            }
+            return OnCard(card, c => { c.Bus = YKE_BUS_STATUS.YKE_BUS_RUN; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_SetHardEmgProfile(uint card, uint index, YKS_HardEmgProfile profile)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
-                c.Emg = profile;
-                return OK;
-            }
+            return OnCard(card, c => { c.Emg = profile; return OK; });
         }
 
         /// <summary>
@@ -90,88 +123,46 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_GetHardEmgProfile(uint card, uint index, ref YKS_HardEmgProfile profile)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, ref profile, (c, ref p) =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
-                profile = c.Emg;
-                profile.emg_stop_input0.value = c.Emergency ? YKE_BOOL.YKE_BOOL_TRUE : YKE_BOOL.YKE_BOOL_FALSE;
+                p = c.Emg;
+                p.emg_stop_input0.value = YkBool(c.Emergency);
                 return OK;
-            }
+            });
         }
 
         //------------------------------------------------------------------ digital IO
         public static YKE_RESULT_CODE YKM_ReadDigitalInputBit(uint card, uint ch, uint bit, ref YKE_BOOL value)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null || ch >= Card.IoBytes || bit > 7)
-                {
-                    return Invalid;
-                }
-                value = Card.GetBit(c.Inputs, ch, bit) ? YKE_BOOL.YKE_BOOL_TRUE : YKE_BOOL.YKE_BOOL_FALSE;
-                return OK;
-            }
+            return OnCard(card, IsIoBit(ch, bit), ref value, (c, ref v) => { v = YkBool(Card.GetBit(c.Inputs, ch, bit)); return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_ReadDigitalInputByte(uint card, uint ch, ref byte value)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null || ch >= Card.IoBytes)
-                {
-                    return Invalid;
-                }
-                value = c.Inputs[ch];
-                return OK;
-            }
+            return OnCard(card, ch < Card.IoBytes, ref value, (c, ref v) => { v = c.Inputs[ch]; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_ReadDigitalOutputBit(uint card, uint ch, uint bit, ref YKE_BOOL value)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, IsIoBit(ch, bit), ref value, (c, ref v) =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null || ch >= Card.IoBytes || bit > 7)
-                {
-                    return Invalid;
-                }
-                value = Card.GetBit(c.Outputs, ch, bit) || Card.GetBit(c.Hold, ch, bit) ? YKE_BOOL.YKE_BOOL_TRUE : YKE_BOOL.YKE_BOOL_FALSE;
+                v = YkBool(Card.GetBit(c.Outputs, ch, bit) || Card.GetBit(c.Hold, ch, bit));
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_WriteDigitalOutputBit(uint card, uint ch, uint bit, YKE_BOOL value)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, IsIoBit(ch, bit), c =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null || ch >= Card.IoBytes || bit > 7)
-                {
-                    return Invalid;
-                }
                 Card.SetBit(c.Outputs, ch, bit, value != YKE_BOOL.YKE_BOOL_FALSE);
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_WriteDigitalOutputByte(uint card, uint ch, byte value)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null || ch >= Card.IoBytes)
-                {
-                    return Invalid;
-                }
-                c.Outputs[ch] = value;
-                return OK;
-            }
+            return OnCard(card, ch < Card.IoBytes, c => { c.Outputs[ch] = value; return OK; });
         }
 
         /// <summary>
@@ -179,16 +170,11 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_SetDigitalOutputHold(uint card, uint ch, uint bit, YKE_BOOL hold)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, IsIoBit(ch, bit), c =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null || ch >= Card.IoBytes || bit > 7)
-                {
-                    return Invalid;
-                }
                 Card.SetBit(c.Hold, ch, bit, hold != YKE_BOOL.YKE_BOOL_FALSE);
                 return OK;
-            }
+            });
         }
 
         /// <summary>
@@ -196,101 +182,42 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_ReverseDigitalOutputBit(uint card, uint ch, uint bit, double timeMs)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, IsIoBit(ch, bit) && !double.IsNaN(timeMs), c =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null || ch >= Card.IoBytes || bit > 7 || double.IsNaN(timeMs))
-                {
-                    return Invalid;
-                }
                 c.Schedule(c.Time + Math.Max(0.0, timeMs), ch, bit, -1);
                 return OK;
-            }
+            });
         }
 
         //------------------------------------------------------------------ axis setup and status
         public static YKE_RESULT_CODE YKM_SetAxisConfigBase(uint card, uint axis, YKS_AxisConfigBase config)
         {
-            lock (SimCard.Gate)
-            {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                a.Config = config;
-                return OK;
-            }
+            return OnAxis(card, axis, (c, a) => { a.Config = config; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_GetAxisConfigBase(uint card, uint axis, ref YKS_AxisConfigBase config)
         {
-            lock (SimCard.Gate)
-            {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                config = a.Config;
-                return OK;
-            }
+            return OnAxis(card, axis, ref config, (a, ref v) => { v = a.Config; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_SetAxisHomeConfig(uint card, uint axis, YKS_AxisHomeConfig config)
         {
-            lock (SimCard.Gate)
-            {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                a.Home = config;
-                return OK;
-            }
+            return OnAxis(card, axis, (c, a) => { a.Home = config; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_GetAxisHomeConfig(uint card, uint axis, ref YKS_AxisHomeConfig config)
         {
-            lock (SimCard.Gate)
-            {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                config = a.Home;
-                return OK;
-            }
+            return OnAxis(card, axis, ref config, (a, ref v) => { v = a.Home; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_SetAxisProfileBase(uint card, uint axis, YKS_AxisProfileBase profile)
         {
-            lock (SimCard.Gate)
-            {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                a.Profile = profile;
-                return OK;
-            }
+            return OnAxis(card, axis, (c, a) => { a.Profile = profile; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_GetAxisProfileBase(uint card, uint axis, ref YKS_AxisProfileBase profile)
         {
-            lock (SimCard.Gate)
-            {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                profile = a.Profile;
-                return OK;
-            }
+            return OnAxis(card, axis, ref profile, (a, ref v) => { v = a.Profile; return OK; });
         }
 
         /// <summary>
@@ -299,36 +226,25 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_SetAxisSoftLimit(uint card, uint axis, YKE_BOOL enable, double positive, double negative)
         {
-            lock (SimCard.Gate)
+            return OnAxis(card, axis, (c, a) =>
             {
-                Card c = SimCard.Enter(card);
-                SimAxis a = c?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
                 a.SoftEnable = enable != YKE_BOOL.YKE_BOOL_FALSE;
                 a.SoftPos = positive;
                 a.SoftNeg = negative;
                 c.CheckLimits();
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_ReadAxisStatusBase(uint card, uint axis, ref YKS_AxisStatusBase status)
         {
-            lock (SimCard.Gate)
+            return OnAxis(card, axis, ref status, (a, ref s) =>
             {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                status = a.Status;
-                status.limit_soft_pos = a.SoftEnable && a.Position >= a.SoftPos ? 1u : 0u;
-                status.limit_soft_neg = a.SoftEnable && a.Position <= a.SoftNeg ? 1u : 0u;
+                s = a.Status;
+                s.limit_soft_pos = a.SoftEnable && a.Position >= a.SoftPos ? 1u : 0u;
+                s.limit_soft_neg = a.SoftEnable && a.Position <= a.SoftNeg ? 1u : 0u;
                 return OK;
-            }
+            });
         }
 
         /// <summary>
@@ -336,21 +252,16 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_ReadAxisStatusPosition(uint card, uint axis, ref YKS_AxisStatusPosition status)
         {
-            lock (SimCard.Gate)
+            return OnAxis(card, axis, ref status, (a, ref s) =>
             {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                status.actual_position = a.Position;
-                status.command_position = a.Position;
-                status.target_position = a.Status.active == 4 ? a.Position : a.Target;
-                status.position_lag = 0.0;
-                status.actual_velocity = a.Status.active != 0 ? a.Velocity : 0.0;
-                status.command_velocity = status.actual_velocity;
+                s.actual_position = a.Position;
+                s.command_position = a.Position;
+                s.target_position = a.Status.active == 4 ? a.Position : a.Target;
+                s.position_lag = 0.0;
+                s.actual_velocity = a.Status.active != 0 ? a.Velocity : 0.0;
+                s.command_velocity = s.actual_velocity;
                 return OK;
-            }
+            });
         }
 
         /// <summary>
@@ -358,31 +269,13 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_ReadAxisStatusFollow(uint card, uint axis, ref YKS_AxisStatusFollow status)
         {
-            lock (SimCard.Gate)
-            {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                status = default;
-                return OK;
-            }
+            return OnAxis(card, axis, ref status, (a, ref s) => { s = default; return OK; });
         }
 
         //------------------------------------------------------------------ axis power and alarms
         public static YKE_RESULT_CODE YKM_PowerOn(uint card, uint axis)
         {
-            lock (SimCard.Gate)
-            {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                a.Status.power_on = 1;
-                return OK;
-            }
+            return OnAxis(card, axis, (c, a) => { a.Status.power_on = 1; return OK; });
         }
 
         /// <summary>
@@ -390,48 +283,28 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_PowerOff(uint card, uint axis)
         {
-            lock (SimCard.Gate)
+            return OnAxis(card, axis, (c, a) =>
             {
-                Card c = SimCard.Enter(card);
-                SimAxis a = c?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
                 c.Stop(a);
                 a.Status.power_on = 0;
                 a.Status.home_done = 0;
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_ClearDrvWarn(uint card, uint axis)
         {
-            lock (SimCard.Gate)
-            {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                a.Status.drv_error_id = 0;
-                return OK;
-            }
+            return OnAxis(card, axis, (c, a) => { a.Status.drv_error_id = 0; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_ClearAxisWarn(uint card, uint axis)
         {
-            lock (SimCard.Gate)
+            return OnAxis(card, axis, (c, a) =>
             {
-                SimAxis a = SimCard.Enter(card)?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
                 a.Status.axis_warn_id = 0;
                 a.Status.warnning = 0;
                 return OK;
-            }
+            });
         }
 
         //------------------------------------------------------------------ motion
@@ -441,25 +314,12 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_StopAxis(uint card, uint axis, YKE_STOP_DEC mode)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                SimAxis a = c?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                c.Stop(a);
-                return OK;
-            }
+            return OnAxis(card, axis, (c, a) => { c.Stop(a); return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_MoveAbsolute(uint card, uint axis, double position, double velocity)
         {
-            lock (SimCard.Gate)
-            {
-                return MoveOne(card, axis, position, false, velocity);
-            }
+            return MoveOne(card, axis, position, false, velocity);
         }
 
         /// <summary>
@@ -468,10 +328,7 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_MoveRelative(uint card, uint axis, double distance, double velocity)
         {
-            lock (SimCard.Gate)
-            {
-                return MoveOne(card, axis, distance, true, velocity);
-            }
+            return MoveOne(card, axis, distance, true, velocity);
         }
 
         /// <summary>
@@ -479,25 +336,15 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_MoveVelocity(uint card, uint axis, YKE_DIRECTION direction, double velocity)
         {
-            lock (SimCard.Gate)
+            return OnAxis(card, axis, (c, a) =>
             {
-                Card c = SimCard.Enter(card);
-                SimAxis a = c?.Axis(axis);
-                if (a == null || !(velocity > 0) || (direction != YKE_DIRECTION.POSITIVE && direction != YKE_DIRECTION.NEGATIVE))
+                if (!(velocity > 0) || (direction != YKE_DIRECTION.POSITIVE && direction != YKE_DIRECTION.NEGATIVE))
                 {
                     return Invalid;
                 }
-                YKE_RESULT_CODE r = c.CanMove(a);
-                if (r != OK)
-                {
-                    return r;
-                }
                 double v = Card.Speed(a, velocity);
-                c.Stop(a);
-                c.Begin(a, 4, a.Position, 0.0, direction == YKE_DIRECTION.NEGATIVE ? -v : v, 0);
-                c.CheckLimits();
-                return OK;
-            }
+                return StartMove(c, a, 4, a.Position, 0.0, direction == YKE_DIRECTION.NEGATIVE ? -v : v);
+            });
         }
 
         /// <summary>
@@ -506,25 +353,11 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_HomeAxis(uint card, uint axis)
         {
-            lock (SimCard.Gate)
+            return OnAxis(card, axis, (c, a) =>
             {
-                Card c = SimCard.Enter(card);
-                SimAxis a = c?.Axis(axis);
-                if (a == null)
-                {
-                    return Invalid;
-                }
-                YKE_RESULT_CODE r = c.CanMove(a);
-                if (r != OK)
-                {
-                    return r;
-                }
                 double v = Card.Speed(a, a.Home.vel_high > 0 ? a.Home.vel_high : 50.0);
-                c.Stop(a);
-                c.Begin(a, 2, 0.0, Math.Abs(a.Position) / v * 1000.0, 0.0, 0);
-                c.CheckLimits();
-                return OK;
-            }
+                return StartMove(c, a, 2, 0.0, Math.Abs(a.Position) / v * 1000.0, 0.0);
+            });
         }
 
         /// <summary>
@@ -533,10 +366,7 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_MoveLinear(uint card, uint[] axes, double[] positions, double velocity)
         {
-            lock (SimCard.Gate)
-            {
-                return MoveMany(card, axes, positions, velocity, 0x8000);
-            }
+            return MoveMany(card, axes, positions, velocity, 0x8000);
         }
 
         /// <summary>
@@ -545,85 +375,90 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_MoveSync(uint card, uint[] axes, double[] positions, double velocity, YKE_SYNC_AXIS_MODE mode)
         {
-            lock (SimCard.Gate)
-            {
-                return MoveMany(card, axes, positions, velocity, 0x400);
-            }
+            return MoveMany(card, axes, positions, velocity, 0x400);
         }
 
-        static YKE_RESULT_CODE MoveOne(uint card, uint axis, double value, bool relative, double velocity)
+        /// <summary>
+        /// Starts a single-axis move when the axis may move, stopping what it did before.
+        /// </summary>
+        static YKE_RESULT_CODE StartMove(Card c, SimAxis a, uint active, double target, double durationMs, double velocity)
         {
-            Card c = SimCard.Enter(card);
-            SimAxis a = c?.Axis(axis);
-            if (a == null || !(velocity > 0) || double.IsNaN(value))
-            {
-                return Invalid;
-            }
             YKE_RESULT_CODE r = c.CanMove(a);
             if (r != OK)
             {
                 return r;
             }
-            double target = value;
-            if (relative)
-            {
-                target += a.Status.active != 0 && a.Status.active != 4 ? a.Target : a.Position;
-            }
             c.Stop(a);
-            c.Begin(a, 1, target, Math.Abs(target - a.Position) / Card.Speed(a, velocity) * 1000.0, 0.0, 0);
+            c.Begin(a, active, target, durationMs, velocity, 0);
             c.CheckLimits();
             return OK;
         }
 
-        static YKE_RESULT_CODE MoveMany(uint card, uint[] axes, double[] positions, double velocity, uint active)
+        static YKE_RESULT_CODE MoveOne(uint card, uint axis, double value, bool relative, double velocity)
         {
-            Card c = SimCard.Enter(card);
-            if (c == null || axes == null || positions == null || axes.Length == 0 || axes.Length != positions.Length || !(velocity > 0))
+            return OnAxis(card, axis, (c, a) =>
             {
-                return Invalid;
-            }
-            SimAxis[] list = new SimAxis[axes.Length];
-            for (int i = 0; i < axes.Length; i++)
-            {
-                list[i] = c.Axis(axes[i]);
-                if (list[i] == null || Array.IndexOf(axes, axes[i]) != i || double.IsNaN(positions[i]))
+                if (!(velocity > 0) || double.IsNaN(value))
                 {
                     return Invalid;
                 }
-            }
-            foreach (SimAxis a in list)
-            {
-                YKE_RESULT_CODE r = c.CanMove(a);
-                if (r != OK)
+                double target = value;
+                if (relative)
                 {
-                    return r;
+                    target += a.Status.active != 0 && a.Status.active != 4 ? a.Target : a.Position;
                 }
-            }
-            foreach (SimAxis a in list)
+                return StartMove(c, a, 1, target, Math.Abs(target - a.Position) / Card.Speed(a, velocity) * 1000.0, 0.0);
+            });
+        }
+
+        static YKE_RESULT_CODE MoveMany(uint card, uint[] axes, double[] positions, double velocity, uint active)
+        {
+            bool valid = axes != null && positions != null && axes.Length != 0 && axes.Length == positions.Length && velocity > 0;
+            return OnCard(card, valid, c =>
             {
-                c.Stop(a);
-            }
-            double path = 0.0;
-            for (int i = 0; i < list.Length; i++)
-            {
-                double d = Math.Abs(positions[i] - list[i].Position);
-                path = active == 0x400 ? Math.Max(path, d) : path + d * d;
-            }
-            double ms = (active == 0x400 ? path : Math.Sqrt(path)) / velocity * 1000.0;
-            for (int i = 0; i < list.Length; i++)
-            {
-                if (list[i].Profile.max_velocity > 0)
+                SimAxis[] list = new SimAxis[axes.Length];
+                for (int i = 0; i < axes.Length; i++)
                 {
-                    ms = Math.Max(ms, Math.Abs(positions[i] - list[i].Position) / list[i].Profile.max_velocity * 1000.0);
+                    list[i] = c.Axis(axes[i]);
+                    if (list[i] == null || Array.IndexOf(axes, axes[i]) != i || double.IsNaN(positions[i]))
+                    {
+                        return Invalid;
+                    }
                 }
-            }
-            uint link = ++c.LastLink;
-            for (int i = 0; i < list.Length; i++)
-            {
-                c.Begin(list[i], active, positions[i], ms, 0.0, link);
-            }
-            c.CheckLimits();
-            return OK;
+                foreach (SimAxis a in list)
+                {
+                    YKE_RESULT_CODE r = c.CanMove(a);
+                    if (r != OK)
+                    {
+                        return r;
+                    }
+                }
+                foreach (SimAxis a in list)
+                {
+                    c.Stop(a);
+                }
+                double path = 0.0;
+                for (int i = 0; i < list.Length; i++)
+                {
+                    double d = Math.Abs(positions[i] - list[i].Position);
+                    path = active == 0x400 ? Math.Max(path, d) : path + d * d;
+                }
+                double ms = (active == 0x400 ? path : Math.Sqrt(path)) / velocity * 1000.0;
+                for (int i = 0; i < list.Length; i++)
+                {
+                    if (list[i].Profile.max_velocity > 0)
+                    {
+                        ms = Math.Max(ms, Math.Abs(positions[i] - list[i].Position) / list[i].Profile.max_velocity * 1000.0);
+                    }
+                }
+                uint link = ++c.LastLink;
+                for (int i = 0; i < list.Length; i++)
+                {
+                    c.Begin(list[i], active, positions[i], ms, 0.0, link);
+                }
+                c.CheckLimits();
+                return OK;
+            });
         }
 
         //------------------------------------------------------------------ groups
@@ -634,13 +469,9 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_SetGroupConfig(uint card, uint group, uint[] axes, uint bufferSize, YKE_BOOL kin)
         {
-            lock (SimCard.Gate)
+            bool valid = axes != null && axes.Length != 0 && bufferSize != 0 && bufferSize <= int.MaxValue && kin == YKE_BOOL.YKE_BOOL_FALSE;
+            return OnCard(card, valid, c =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null || axes == null || axes.Length == 0 || bufferSize == 0 || bufferSize > int.MaxValue || kin != YKE_BOOL.YKE_BOOL_FALSE)
-                {
-                    return Invalid;
-                }
                 for (int i = 0; i < axes.Length; i++)
                 {
                     if (c.Axis(axes[i]) == null || Array.IndexOf(axes, axes[i]) != i)
@@ -656,20 +487,13 @@ namespace YKCat2
                 g.RunningMark = 0;
                 g.Done = 1;
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_GroupDelay(uint card, uint group, YKS_GroupDelayConfig config)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null || double.IsNaN(config.delay_ms))
-                {
-                    return Invalid;
-                }
-                return Add(c.Group(group), new GroupItem { IsDelay = true, DelayMs = config.delay_ms, Mark = config.mark });
-            }
+            return OnCard(card, !double.IsNaN(config.delay_ms), c =>
+                Add(c.Group(group), new GroupItem { IsDelay = true, DelayMs = config.delay_ms, Mark = config.mark }));
         }
 
         /// <summary>
@@ -678,15 +502,8 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_GroupDigitalOutput(uint card, uint group, YKS_GroupDoConfig config)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null || config.byte_index >= Card.IoBytes || config.bit_offset > 7)
-                {
-                    return Invalid;
-                }
-                return Add(c.Group(group), new GroupItem { Do = config, Mark = config.mark });
-            }
+            return OnCard(card, IsIoBit(config.byte_index, config.bit_offset), c =>
+                Add(c.Group(group), new GroupItem { Do = config, Mark = config.mark }));
         }
 
         static YKE_RESULT_CODE Add(SimGroup g, GroupItem item)
@@ -705,13 +522,8 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_StartGroup(uint card, uint group)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, c =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
                 SimGroup g = c.Group(group);
                 if (g.Paused)
                 {
@@ -726,18 +538,13 @@ namespace YKCat2
                 }
                 c.Advance();
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_PauseGroup(uint card, uint group)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, c =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
                 SimGroup g = c.Group(group);
                 if (g.Started && !g.Paused)
                 {
@@ -745,7 +552,7 @@ namespace YKCat2
                     g.PausedAt = c.Time;
                 }
                 return OK;
-            }
+            });
         }
 
         /// <summary>
@@ -753,20 +560,15 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_StopGroup(uint card, uint group, YKE_STOP_DEC mode)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, c =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
                 SimGroup g = c.Group(group);
                 g.Queue.Clear();
                 g.Started = false;
                 g.Paused = false;
                 g.Done = 1;
                 return OK;
-            }
+            });
         }
 
         /// <summary>
@@ -774,77 +576,36 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_ReadGroupStatusBase(uint card, uint group, ref YKS_GroupStatusBase status)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, ref status, (c, ref s) =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
                 SimGroup g = c.Group(group);
-                status.running = g.Started && !g.Paused ? 1u : 0u;
-                status.done = g.Done;
-                status.running_mark = g.RunningMark;
-                status.buffer_idel = (uint)(g.Capacity - g.Queue.Count);
+                s.running = g.Started && !g.Paused ? 1u : 0u;
+                s.done = g.Done;
+                s.running_mark = g.RunningMark;
+                s.buffer_idel = (uint)(g.Capacity - g.Queue.Count);
                 return OK;
-            }
+            });
         }
 
         //------------------------------------------------------------------ PCI encoders, compare, capture
         public static YKE_RESULT_CODE YKM_SetEncoderConfigPCI(uint card, uint pci, uint channel, YKS_EncoderConfig config)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.Encoder = config;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.Encoder = config; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_StartEncoderPCI(uint card, uint pci, uint channel)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.EncoderOn = true;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.EncoderOn = true; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_StopEncoderPCI(uint card, uint pci, uint channel)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.EncoderOn = false;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.EncoderOn = false; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_ReadEncoderValuePCI(uint card, uint pci, uint channel, ref int value)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                value = s.Count;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, ref value, (s, ref v) => { v = s.Count; return OK; });
         }
 
         /// <summary>
@@ -852,58 +613,22 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_WriteEncoderValuePCI(uint card, uint pci, uint channel, int value)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.Count = value;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.Count = value; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_SetCompareConfigPCI(uint card, uint pci, uint channel, YKS_CompareConfig config)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.Compare = config;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.Compare = config; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_StartComparePCI(uint card, uint pci, uint channel)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.CompareOn = true;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.CompareOn = true; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_StopComparePCI(uint card, uint pci, uint channel)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.CompareOn = false;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.CompareOn = false; return OK; });
         }
 
         /// <summary>
@@ -911,78 +636,41 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_SetCompareValuePCI(uint card, uint pci, uint channel, YKS_CompareItemData item)
         {
-            lock (SimCard.Gate)
+            return OnChannel(card, pci, channel, s =>
             {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
                 if (s.CompareItems.Count >= Card.CompareCapacity)
                 {
                     return YKE_RESULT_CODE.YKE_ERR_BUFFER_FULL;
                 }
                 s.CompareItems.Enqueue(item);
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_ReadCompareStatusPCI(uint card, uint pci, uint channel, ref YKS_CompareStatus status)
         {
-            lock (SimCard.Gate)
+            return OnChannel(card, pci, channel, ref status, (s, ref st) =>
             {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                status.running = s.CompareOn ? 1u : 0u;
-                status.hd_remain = (uint)s.CompareItems.Count;
-                status.hd_idel = (uint)(Card.CompareCapacity - s.CompareItems.Count);
+                st.running = s.CompareOn ? 1u : 0u;
+                st.hd_remain = (uint)s.CompareItems.Count;
+                st.hd_idel = (uint)(Card.CompareCapacity - s.CompareItems.Count);
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_SetCaptureConfigPCI(uint card, uint pci, uint channel, YKS_CaptureConfig config)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.Capture = config;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.Capture = config; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_StartCapturePCI(uint card, uint pci, uint channel)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.CaptureOn = true;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.CaptureOn = true; return OK; });
         }
 
         public static YKE_RESULT_CODE YKM_StopCapturePCI(uint card, uint pci, uint channel)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.CaptureOn = false;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.CaptureOn = false; return OK; });
         }
 
         /// <summary>
@@ -990,16 +678,7 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_ReadCaptureStatusPCI(uint card, uint pci, uint channel, ref uint status)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                status = s.Captured ? 1u : 0u;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, ref status, (s, ref st) => { st = s.Captured ? 1u : 0u; return OK; });
         }
 
         /// <summary>
@@ -1007,47 +686,28 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_ReadCaptureValuePCI(uint card, uint pci, uint channel, ref int value)
         {
-            lock (SimCard.Gate)
+            return OnChannel(card, pci, channel, ref value, (s, ref v) =>
             {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                value = s.CaptureValue;
+                v = s.CaptureValue;
                 s.Captured = false;
                 return OK;
-            }
+            });
         }
 
         //------------------------------------------------------------------ PCI PWM
         public static YKE_RESULT_CODE YKM_StartPwmPCI(uint card, uint pci, uint channel, YKS_PwmConfig config)
         {
-            lock (SimCard.Gate)
+            return OnChannel(card, pci, channel, s =>
             {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
                 s.Pwm = config;
                 s.PwmOn = true;
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_StopPwmPCI(uint card, uint pci, uint channel)
         {
-            lock (SimCard.Gate)
-            {
-                SimChannel s = SimCard.Enter(card)?.Channel(pci, channel);
-                if (s == null)
-                {
-                    return Invalid;
-                }
-                s.PwmOn = false;
-                return OK;
-            }
+            return OnChannel(card, pci, channel, s => { s.PwmOn = false; return OK; });
         }
 
         //------------------------------------------------------------------ SDO / PDO
@@ -1057,34 +717,24 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_ReadSDOCmd(uint card, YKE_NODE node, uint slave, uint index, uint subIndex, uint size, ref uint handle)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, ref handle, (c, ref h) =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
                 c.Sdo.TryGetValue((slave, index, subIndex), out uint value);
-                handle = c.NextSdoHandle++;
-                c.SdoHandles[handle] = value;
+                h = c.NextSdoHandle++;
+                c.SdoHandles[h] = value;
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_WriteSDOCmd(uint card, YKE_NODE node, uint slave, uint index, uint subIndex, uint size, uint value, ref uint handle)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, ref handle, (c, ref h) =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null)
-                {
-                    return Invalid;
-                }
                 c.Sdo[(slave, index, subIndex)] = value;
-                handle = c.NextSdoHandle++;
-                c.SdoHandles[handle] = value;
+                h = c.NextSdoHandle++;
+                c.SdoHandles[h] = value;
                 return OK;
-            }
+            });
         }
 
         /// <summary>
@@ -1092,31 +742,21 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_ReadSDOStatus(uint card, YKE_NODE node, uint handle, ref YKS_SdoStatus status)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, ref status, (c, ref s) =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null || !c.SdoHandles.TryGetValue(handle, out uint value))
+                if (!c.SdoHandles.TryGetValue(handle, out uint value))
                 {
                     return Invalid;
                 }
-                status.valid = c.SdoNeverValid ? YKE_BOOL.YKE_BOOL_FALSE : YKE_BOOL.YKE_BOOL_TRUE;
-                status.data = c.SdoNeverValid ? 0u : value;
+                s.valid = YkBool(!c.SdoNeverValid);
+                s.data = c.SdoNeverValid ? 0u : value;
                 return OK;
-            }
+            });
         }
 
         public static YKE_RESULT_CODE YKM_WritePDOIndex(uint card, YKE_NODE node, uint slave, uint index, ushort[] data, uint length)
         {
-            lock (SimCard.Gate)
-            {
-                Card c = SimCard.Enter(card);
-                if (c == null || data == null || length > data.Length)
-                {
-                    return Invalid;
-                }
-                c.Pdo[(slave, index)] = data[..(int)length];
-                return OK;
-            }
+            return OnCard(card, data != null && length <= data.Length, c => { c.Pdo[(slave, index)] = data[..(int)length]; return OK; });
         }
 
         /// <summary>
@@ -1125,20 +765,15 @@ namespace YKCat2
         /// </summary>
         public static YKE_RESULT_CODE YKM_ReadPDOIndex(uint card, YKE_NODE node, uint slave, uint index, ushort[] data, uint length)
         {
-            lock (SimCard.Gate)
+            return OnCard(card, data != null && length <= data.Length, c =>
             {
-                Card c = SimCard.Enter(card);
-                if (c == null || data == null || length > data.Length)
-                {
-                    return Invalid;
-                }
                 c.Pdo.TryGetValue((slave, index), out ushort[] value);
                 for (int i = 0; i < length; i++)
                 {
                     data[i] = value != null && i < value.Length ? value[i] : (ushort)0;
                 }
                 return OK;
-            }
+            });
         }
     }
 }
