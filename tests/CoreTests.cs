@@ -265,6 +265,18 @@ namespace IxroNix.YKM.Tests
             Rig.Scan();
             Assert.Equal(2500ul, a.Life->CurrentValue - before);   // 5 / 20 per turn * 10000
 
+            a.EnCoderSubdivide = 1ul << 33;                        // the 32-bit count wraps at 5
+            Rig.Scan();
+            before = a.Life->CurrentValue;
+            foreach (double p in new[] { 4.0, 5.0 })
+            {
+                YK_Controler.PMove(a, 200, p, YK_Controler.Posi_Mode.绝对);
+                Assert.True(Rig.Until(() => !a.Busy));
+                Rig.Scan();
+            }
+            a.EnCoderSubdivide = 10000;
+            Assert.Equal(2 * 429496730ul, a.Life->CurrentValue - before);
+
             var uv = new UvBase(4.00, YK_Controler.UvLifeBase.Bit_Base);
             var valve = new ValveBase(4.01, enValve.气阀, YK_Controler.ValveLifeBase.Bit_Base);
             var other = new ValveBase(4.02, enValve.其他, YK_Controler.ValveLifeBase.Bit_Base + 1);

@@ -97,6 +97,17 @@ namespace IxroNix.YKM.Tests
                 Assert.True(a.ALM);
                 Rig.Scan();
                 Assert.False(a.DotRun[3]);
+
+                SimCard.SetInput(120, 1, true);          // an alarm cancels a homing that has not started
+                m.WriteSdo(2, Main, 2 + 3 * 6 + 2, 0);
+                a.Homeing = true;
+                Rig.Scan(2);
+                Assert.True(a.Busy);
+                SimCard.SetInput(120, 1, false);
+                Rig.Scan();
+                Assert.False(a.Busy);
+                SimCard.SetInput(120, 1, true);
+                m.WriteSdo(2, Main, 2 + 3 * 6 + 2, 4000);
             }
             finally { SimCard.SetInput(120, 1, true); a.PowerOn = true; }
         }
@@ -181,6 +192,14 @@ namespace IxroNix.YKM.Tests
 
             go = true;
             Run(() => { AxisModule.Dot_PRun(x, z, 7, true, go); go = false; }, () => x.DotFlag(7) && z.DotFlag(7) && !PLC.DotBusy);
+
+            bool en = true;                              // EN dropped mid-move frees DotBusy
+            go = true;
+            Action d = () => { AxisModule.Dot_PRun(x, z, 6, en, go); go = false; };
+            PLC.Work += d;
+            try { Rig.Scan(); Assert.True(PLC.DotBusy); en = false; Rig.Scan(); Assert.False(PLC.DotBusy); }
+            finally { PLC.Work -= d; }
+            Assert.True(Rig.Until(() => !x.Busy && !z.Busy));
         }
 
         [Fact]

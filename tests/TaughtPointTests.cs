@@ -128,6 +128,41 @@ namespace IxroNix.YKM.Tests
             Assert.False(At(4, x));
         }
 
+        // EN dropped mid-move, with no axis stop, ends the step and frees DotBusy, in each family.
+        [Fact]
+        public void DroppingEnMidMoveFreesDotBusy()
+        {
+            var x = Teach(3, 50, 4);
+            for (int i = 0; i < 4; i++) { x[i].DotPosition[2] = 40; x[i].DotMaxVel[2] = 400; }
+            var steps = new Action<bool, bool>[]
+            {
+                (en, run) => YK_Controler.Dot_PRun(x[0], (ushort)3, en, run),
+                (en, run) => YK_Controler.Dot_Run(x[0], x[1], (ushort)3, en, run),
+                (en, run) => YK_Controler.Dot_PRun(x[0], Pt.Glue, en, run),
+                (en, run) => YK_Controler.Dot_Run(x[0], x[1], x[2], x[3], Pt.Glue, en, run),
+                (en, run) => YK_Controler.Dot_Run(x[0], x[1], x[2], Pt.Wait, true, Pt.Glue, en, run),
+                (en, run) => YK_Controler.Dot_Run(x[0], x[1], x[2], x[3], (ushort)2, true, (ushort)3, en, run),
+            };
+            foreach (var step in steps)
+            {
+                bool en = true, run = true;
+                Action w = () => { step(en, run); run = false; };
+                PLC.Work += w;
+                try
+                {
+                    Rig.Scan();
+                    Assert.True(PLC.DotBusy);
+                    en = false;
+                    Rig.Scan();
+                    Assert.False(PLC.DotBusy);
+                }
+                finally { PLC.Work -= w; }
+                Assert.True(Rig.Until(() => x.All(a => !a.Busy)));
+                foreach (var a in x) YK_Controler.PMove(a, 2000, 0, YK_Controler.Posi_Mode.绝对);
+                Assert.True(Rig.Until(() => x.All(a => !a.Busy)));
+            }
+        }
+
         // The cylinder on valve Y1.12 (card byte 3 bit 4), On X1.12 / Off X1.13 (input byte 3 bits 4/5).
         static bool stuck;
         static void CylinderFollowsValve()

@@ -114,16 +114,16 @@ namespace YKCat2
         }
 
         /// <summary>
-        /// Trips or releases the hardware emergency stop. Tripping stops every axis; moves are
-        /// refused while it is tripped.
+        /// Trips or releases the hardware emergency stop input; it acts only while the emergency
+        /// profile enables input 0. Tripping stops every axis; moves are refused while it is tripped.
         /// </summary>
         public static void SetEmergency(bool tripped)
         {
             lock (Gate)
             {
                 Card c = Enter(0);
-                c.Emergency = tripped;
-                if (tripped)
+                c.Emergency = tripped && c.Emg.emg_stop_input0.enable != YKE_BOOL.YKE_BOOL_FALSE;
+                if (c.Emergency)
                 {
                     foreach (SimAxis a in c.Axes)
                     {

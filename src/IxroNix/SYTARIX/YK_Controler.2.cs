@@ -30,14 +30,15 @@ namespace IxroNix.YKM
             // The rules commented in this method apply to every overload below. While PLCRun is
             // false the method returns before StepIndex++, so no call uses up a slot, and the step
             // bits and DotBusy keep their values. The stop test that follows clears this site's
-            // step bits on every call while any condition holds. Forcing the local Run to false
-            // blocks the start test in that same call. The DotBusy release below depends only on
-            // PLC.DF of the axis stop or alarm signals; EN is not part of that expression.
+            // step bits on every call while any condition holds, and frees DotBusy when they were
+            // set, since a running site holds it. Forcing the local Run to false blocks the start
+            // test in that same call. The DotBusy release below depends only on PLC.DF of the axis
+            // stop or alarm signals; EN is not part of that expression.
             if (!Data.PLC.PLCRun) return;
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable) && PLC.DotBusy)
@@ -112,7 +113,7 @@ namespace IxroNix.YKM
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.ALM) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.ALM) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(AxisX.StopEnable || AxisY.StopEnable || AxisZ.ALM) && PLC.DotBusy)
@@ -182,7 +183,7 @@ namespace IxroNix.YKM
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || AxisX.StopEnable || AxisC.StopEnable || AxisZ.ALM) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || AxisX.StopEnable || AxisC.StopEnable || AxisZ.ALM) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(AxisX.StopEnable || AxisC.StopEnable || AxisZ.ALM) && PLC.DotBusy)
@@ -246,7 +247,7 @@ namespace IxroNix.YKM
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ.ALM) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ.ALM) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ.ALM) && PLC.DotBusy)
@@ -307,7 +308,7 @@ namespace IxroNix.YKM
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ1.StopEnable || AxisZ2.ALM) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ1.StopEnable || AxisZ2.ALM) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ1.StopEnable || AxisZ2.ALM) && PLC.DotBusy)
@@ -387,7 +388,7 @@ namespace IxroNix.YKM
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(AxisX.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable) && PLC.DotBusy)
@@ -467,7 +468,7 @@ namespace IxroNix.YKM
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || AxisX1.StopEnable||AxisX2.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || AxisX1.StopEnable||AxisX2.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(AxisX1.StopEnable||AxisX2.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable) && PLC.DotBusy)
@@ -550,7 +551,7 @@ namespace IxroNix.YKM
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || AxisX1.StopEnable || AxisX2.StopEnable || AxisY.StopEnable || AxisZ.StopEnable) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || AxisX1.StopEnable || AxisX2.StopEnable || AxisY.StopEnable || AxisZ.StopEnable) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(AxisX1.StopEnable || AxisX2.StopEnable || AxisY.StopEnable || AxisZ.StopEnable) && PLC.DotBusy)
@@ -621,7 +622,7 @@ namespace IxroNix.YKM
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || AxisX.StopEnable || AxisY.StopEnable||AxisZ.StopEnable||AxisC.StopEnable) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || AxisX.StopEnable || AxisY.StopEnable||AxisZ.StopEnable||AxisC.StopEnable) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(AxisX.StopEnable || AxisY.StopEnable||AxisZ.StopEnable||AxisC.StopEnable) && PLC.DotBusy)
@@ -679,7 +680,7 @@ namespace IxroNix.YKM
             #region 异常处理
 
             //停止使能 异常
-            if (!EN || Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable||Axis2Y.StopEnable|| AxisC.StopEnable) { DotStates[StepIndex].Byte[0] = 0; Run = false; }
+            if (!EN || Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable||Axis2Y.StopEnable|| AxisC.StopEnable) { if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false; DotStates[StepIndex].Byte[0] = 0; Run = false; }
 
             //联机关闭
             if (PLC.DF(Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable || Axis2Y.StopEnable || AxisC.StopEnable) && PLC.DotBusy)

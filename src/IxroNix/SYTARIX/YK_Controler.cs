@@ -24,12 +24,13 @@ namespace IxroNix.YKM
 			// local Run copy keeps the start block below from restarting in the same scan.
 			if (!EN || AxisX1.StopEnable || AxisX2.StopEnable || AxisY.StopEnable || AxisZ.StopEnable)
 			{
+				if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
 				DotStates[StepIndex].Byte[0] = 0;
 				Run = false;
 			}
-			// DotBusy is shared by every call, but the stop branch above only clears this slot's
-			// step flags. This releases the flag when PLC.DF fires on the combined stop condition,
-			// and only while it is still held.
+			// DotBusy is shared by every call. The stop branch above frees it only when it clears
+			// a running slot, which holds it. This releases the flag when PLC.DF fires on the
+			// combined stop condition, and only while it is still held.
 			if (PLC.DF(AxisX1.StopEnable || AxisX2.StopEnable || AxisY.StopEnable || AxisZ.StopEnable) && PLC.DotBusy)
 			{
 				PLC.DotBusy = false;
@@ -103,6 +104,7 @@ namespace IxroNix.YKM
 			}
 			if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisC.StopEnable)
 			{
+				if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
 				DotStates[StepIndex].Byte[0] = 0;
 				Run = false;
 			}
@@ -165,6 +167,7 @@ namespace IxroNix.YKM
 			}
 			if (!EN || Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable || Axis2Y.StopEnable || AxisC.StopEnable)
 			{
+				if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
 				DotStates[StepIndex].Byte[0] = 0;
 				Run = false;
 			}
@@ -230,6 +233,7 @@ namespace IxroNix.YKM
 			}
 			if (!EN || Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable || Axis2X.StopEnable || Axis2Z.StopEnable || AxisC.StopEnable)
 			{
+				if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
 				DotStates[StepIndex].Byte[0] = 0;
 				Run = false;
 			}
@@ -296,6 +300,7 @@ namespace IxroNix.YKM
 			}
 			if (!EN || Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable || Axis2X.StopEnable || Axis2Y.StopEnable || Axis2Z.StopEnable)
 			{
+				if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
 				DotStates[StepIndex].Byte[0] = 0;
 				Run = false;
 			}
@@ -361,6 +366,7 @@ namespace IxroNix.YKM
 			}
 			if (!EN || AxisX.StopEnable || AxisY.StopEnable || Axis1X.StopEnable || Axis2X.StopEnable)
 			{
+				if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
 				DotStates[StepIndex].Byte[0] = 0;
 				Run = false;
 			}
@@ -398,6 +404,7 @@ namespace IxroNix.YKM
 			}
 			if (!EN || AxisX.StopEnable || AxisY1.StopEnable || AxisY2.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable || AxisC1.StopEnable || AxisC2.StopEnable)
 			{
+				if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
 				DotStates[StepIndex].Byte[0] = 0;
 				Run = false;
 			}
@@ -490,6 +497,7 @@ namespace IxroNix.YKM
 			}
 			if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisC.StopEnable || AxisA.StopEnable)
 			{
+				if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
 				DotStates[StepIndex].Byte[0] = 0;
 				Run = false;
 			}
@@ -602,6 +610,7 @@ namespace IxroNix.YKM
 			}
 			if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisC.StopEnable || AxisA.StopEnable || AxisX1.StopEnable || AxisY1.StopEnable)
 			{
+				if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
 				DotStates[StepIndex].Byte[0] = 0;
 				Run = false;
 			}

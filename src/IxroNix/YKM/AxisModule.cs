@@ -591,9 +591,11 @@ namespace IxroNix.YKM
             {
                 return;
             }
-            // Dropping EN clears this sequence's step bits and discards Run for this scan.
+            // Dropping EN clears this sequence's step bits, frees DotBusy if it was running, and
+            // discards Run for this scan.
             if (!EN)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -642,6 +644,7 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -681,6 +684,7 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
+                if (!Link && DotStates[StepIndex].Byte[0] != 0) DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -746,6 +750,7 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -822,6 +827,7 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -890,6 +896,7 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -962,6 +969,7 @@ namespace IxroNix.YKM
             }
             if (!EN)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }

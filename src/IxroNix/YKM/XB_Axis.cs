@@ -186,13 +186,13 @@ namespace IxroNix.YKM
         {
             set
             {
-                // Any change sets bit 6, never clears it. homed and homingActive are set first so
-                // Busy reads true before the card reports motion.
+                // Any change writes bit 6; false cancels homing. On a start homed and homingActive
+                // are set first so Busy reads true before the card reports motion.
                 if (value != Module.AxisOut.Bit_Base[AxisNum].OutBit[6])
                 {
-                    homed = false;
-                    homingActive = true;
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = true;
+                    if (value) homed = false;
+                    homingActive = value;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = value;
                     WriteOutBits();
                 }
             }

@@ -90,8 +90,8 @@ namespace IxroNix.YKM
         public bool IsSoftFollow => Ex->FollowStatus.soft_follow != 0;
         public bool HomeErr => Ex->HomeErr;
 
-        //编码器计数：位置按每圈 EnCoderSubdivide 个计数换算
-        public long Encoder => (long)Math.Round(Position / TurnDistance * EnCoderSubdivide);
+        //编码器计数：位置按每圈 EnCoderSubdivide 个计数换算，32 位计数器越界回绕
+        public long Encoder => unchecked((int)(long)Math.Round(Position / TurnDistance * EnCoderSubdivide));
 
         public bool IsHomed { get => Ex->IsHomed; set => Ex->IsHomed = value; }
         public bool Jog_P { get => Ex->Jog_P; set => Ex->Jog_P = value; }

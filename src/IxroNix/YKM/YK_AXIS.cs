@@ -701,17 +701,17 @@ public partial class YK_Axis
 		if (PowerOn && lastEncoder != Encoder)
 		{
 			long num = Math.Abs(Encoder - lastEncoder);
-			// A jump larger than int.MaxValue counts take this branch instead of the plain
-			// absolute difference.
+			// A jump larger than int.MaxValue counts is the 32-bit counter wrapping, so the short
+			// way round through int.MinValue/int.MaxValue is added instead.
 			if (num > int.MaxValue)
 			{
 				if (Encoder > lastEncoder)
 				{
-					Life->CurrentValue += (ulong)Encoder + (ulong)(lastEncoder - int.MinValue);
+					Life->CurrentValue += (ulong)(int.MaxValue - Encoder) + (ulong)(lastEncoder - int.MinValue) + 1;
 				}
 				else
 				{
-					Life->CurrentValue += (ulong)(int.MaxValue - lastEncoder) - (ulong)Encoder;
+					Life->CurrentValue += (ulong)(int.MaxValue - lastEncoder) + (ulong)(Encoder - int.MinValue) + 1;
 				}
 			}
 			else

@@ -123,11 +123,12 @@ namespace IxroNix.YKM
                 // Writing Byte[0] = 0 clears every phase bit of this step at once, so a disabled
                 // or stopped step always restarts from its first phase. Clearing Run affects only
                 // this call and blocks a restart in the same scan.
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
             // Frees the shared busy flag on PLC.DF of the stop condition, so another step can take
-            // the move after a stop. The stop above clears only this step's own bits.
+            // the move after a stop. The stop above frees it only when this step was running.
             if (PLC.DF(Axis.StopEnable)) if (PLC.DotBusy) PLC.DotBusy = false;
             // PLC.DotBusy is one shared flag, so only one Dot_PRun or Dot_Run step holds the move
             // at a time. Other steps with Run set wait, and start only on a scan where Run is
@@ -153,6 +154,7 @@ namespace IxroNix.YKM
             if (PLC.PLCRun == false) return;
             if (EN == false || Axis1.StopEnable || Axis2.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -167,6 +169,7 @@ namespace IxroNix.YKM
             if (PLC.PLCRun == false) return;
             if (EN == false || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -181,6 +184,7 @@ namespace IxroNix.YKM
             if (PLC.PLCRun == false) return;
             if (EN == false || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -195,6 +199,7 @@ namespace IxroNix.YKM
             if (PLC.PLCRun == false) return;
             if (EN == false || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -209,6 +214,7 @@ namespace IxroNix.YKM
             if (PLC.PLCRun == false) return;
             if (EN == false || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -223,6 +229,7 @@ namespace IxroNix.YKM
             if (PLC.PLCRun == false) return;
             if (EN == false || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable || Axis7.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -237,6 +244,7 @@ namespace IxroNix.YKM
             if (PLC.PLCRun == false) return;
             if (EN == false || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable || Axis7.StopEnable || Axis8.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -256,6 +264,7 @@ namespace IxroNix.YKM
             if (PLC.PLCRun == false) return;
             if (EN == false || Axis.StopEnable || AxisZ.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }

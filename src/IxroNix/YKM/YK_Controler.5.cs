@@ -24,10 +24,11 @@ namespace IxroNix.YKM
                 return;
             }
             // Disabling, a stop on the axis or an alarm on either cylinder clears all three phase
-            // bits in one write. DotBusy is not touched here; it is released only by the DF check
-            // below or when a sequence finishes.
+            // bits in one write. A running sequence holds DotBusy, so it is released here too;
+            // otherwise only the DF check below or a finished sequence releases it.
             if ((!EN || Axis.StopEnable) || AxisZ1.ALM || AxisZ2.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 // Run is passed by value, so this only keeps the start check below from firing in
                 // this same call.
@@ -123,6 +124,7 @@ namespace IxroNix.YKM
             }
             if ((!EN || Axis.StopEnable) || AxisZ1.ALM || AxisZ2.ALM || AxisZ3.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -212,6 +214,7 @@ namespace IxroNix.YKM
             }
             if (!EN || Axis.StopEnable || AxisZ.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -277,6 +280,7 @@ namespace IxroNix.YKM
             }
             if (!EN || AxisX.StopEnable || AxisY.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -314,6 +318,7 @@ namespace IxroNix.YKM
             }
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -377,6 +382,7 @@ namespace IxroNix.YKM
             }
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -440,6 +446,7 @@ namespace IxroNix.YKM
             }
             if (!EN || AxisX.StopEnable || AxisC.StopEnable || AxisZ.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -504,6 +511,7 @@ namespace IxroNix.YKM
             }
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -569,6 +577,7 @@ namespace IxroNix.YKM
             }
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ1.StopEnable || AxisZ2.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -634,6 +643,7 @@ namespace IxroNix.YKM
             }
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -722,6 +732,7 @@ namespace IxroNix.YKM
             }
             if (!EN || AxisX1.StopEnable || AxisX2.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) Data.PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }

@@ -34,14 +34,16 @@ namespace IxroNix.YKM
             // starts again from the lift step instead of resuming mid-move.
             if (!EN || AxisX.StopEnable|| AxisY.StopEnable || AxisZ.StopEnable || AxisA.StopEnable || AxisC1.StopEnable || AxisC2.StopEnable || AxisC3.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 // Run is a by-value copy. Clearing it only keeps the start check below from
                 // re-arming this slot in the same scan.
                 Run = false;
             }
             // DotBusy is shared by every sequence call, so a stop has to release it or no other
-            // sequence could start afterwards. The release follows PLC.DF of the combined stop
-            // flags, not this slot's own bits.
+            // sequence could start afterwards. This release follows PLC.DF of the combined stop
+            // flags, not this slot's own bits; the branch above frees it when it clears a running
+            // slot.
             if (PLC.DF(AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisA.StopEnable || AxisC1.StopEnable || AxisC2.StopEnable || AxisC3.StopEnable) && PLC.DotBusy)
             {
                 PLC.DotBusy = false;
@@ -125,6 +127,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -165,6 +168,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -207,6 +211,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -247,6 +252,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -288,6 +294,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -330,6 +337,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -373,6 +381,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable || Axis7.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -417,6 +426,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable || Axis6.StopEnable || Axis7.StopEnable || Axis8.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -458,6 +468,7 @@ namespace IxroNix.YKM
             // slot and for releasing DotBusy.
             if (!EN || Axis.StopEnable || AxisZ.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -528,6 +539,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis.StopEnable || AxisZ1.ALM || AxisZ2.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -613,6 +625,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis.StopEnable || AxisZ1.ALM || AxisZ2.ALM|| AxisZ3.ALM)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -702,6 +715,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || Axis.StopEnable || AxisZ.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }
@@ -768,6 +782,7 @@ namespace IxroNix.YKM
                 return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable)
             {
+                if (DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                 DotStates[StepIndex].Byte[0] = 0;
                 Run = false;
             }

@@ -99,6 +99,7 @@ namespace IxroNix.YKM
                     // Clearing Byte[0] drops every step bit at once. The step bits these methods
                     // use (0 to 7) are expected to sit in that byte, and the idle test below
                     // relies on the same byte.
+                    if (YK_Controler.DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                     YK_Controler.DotStates[StepIndex].Byte[0] = 0;
                     // Run is a by-value copy, so clearing it only blocks the start test further
                     // down in this same call. A held Run therefore cannot restart the move in the
@@ -106,8 +107,8 @@ namespace IxroNix.YKM
                     Run = false;
                 }
                 // PLC.DF is evaluated before DotBusy, so it is called on every scan whatever the
-                // lock state. Apart from a normal finish, this is the only place that releases
-                // DotBusy. Dropping EN alone clears the slot but leaves DotBusy as it was.
+                // lock state. Apart from a normal finish, this and the branch above, which frees
+                // DotBusy when it clears a running slot, are the only places that release it.
                 if (PLC.DF(Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable || Axis2X.StopEnable || Axis2Z.StopEnable || AxisC.StopEnable) && PLC.DotBusy)
                 {
                     PLC.DotBusy = false;
@@ -182,6 +183,7 @@ namespace IxroNix.YKM
             {
                 if (!EN || Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable || Axis2X.StopEnable || Axis2Y.StopEnable || Axis2Z.StopEnable)
                 {
+                    if (YK_Controler.DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                     YK_Controler.DotStates[StepIndex].Byte[0] = 0;
                     Run = false;
                 }
@@ -248,6 +250,7 @@ namespace IxroNix.YKM
             {
                 if (!EN || AxisX.StopEnable || AxisY.StopEnable || Axis1X.StopEnable || Axis2X.StopEnable)
                 {
+                    if (YK_Controler.DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                     YK_Controler.DotStates[StepIndex].Byte[0] = 0;
                     Run = false;
                 }
@@ -284,6 +287,7 @@ namespace IxroNix.YKM
             {
                 if (!EN || AxisX.StopEnable || AxisY1.StopEnable || AxisY2.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable || AxisC1.StopEnable || AxisC2.StopEnable)
                 {
+                    if (YK_Controler.DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                     YK_Controler.DotStates[StepIndex].Byte[0] = 0;
                     Run = false;
                 }
@@ -381,6 +385,7 @@ namespace IxroNix.YKM
             {
                 if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisC.StopEnable || AxisA.StopEnable)
                 {
+                    if (YK_Controler.DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                     YK_Controler.DotStates[StepIndex].Byte[0] = 0;
                     Run = false;
                 }
@@ -491,6 +496,7 @@ namespace IxroNix.YKM
             {
                 if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisC.StopEnable || AxisA.StopEnable || AxisX1.StopEnable || AxisY1.StopEnable)
                 {
+                    if (YK_Controler.DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                     YK_Controler.DotStates[StepIndex].Byte[0] = 0;
                     Run = false;
                 }
@@ -597,6 +603,7 @@ namespace IxroNix.YKM
             {
                 if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisA.StopEnable || AxisC1.StopEnable || AxisC2.StopEnable || AxisC3.StopEnable)
                 {
+                    if (YK_Controler.DotStates[StepIndex].Byte[0] != 0) PLC.DotBusy = false;
                     YK_Controler.DotStates[StepIndex].Byte[0] = 0;
                     Run = false;
                 }

@@ -63,9 +63,9 @@ namespace IxroNix.YKM
                 {
                     //*********************************************
                     YKCat2.YKS_HardEmgProfile emg = new YKCat2.YKS_HardEmgProfile();
-                    // The hardware emergency stop on input 0 is left disabled here; only its
-                    // inversion is set, so it will act on a low level once it is enabled.
-                    emg.emg_stop_input0.enable = YKCat2.YKE_BOOL.YKE_BOOL_FALSE;
+                    // The hardware emergency stop on input 0 is enabled and inverted, so it acts
+                    // on a low level.
+                    emg.emg_stop_input0.enable = YKCat2.YKE_BOOL.YKE_BOOL_TRUE;
                     emg.emg_stop_input0.inv = YKCat2.YKE_BOOL.YKE_BOOL_TRUE;     //默认低电平急停
                     YKCat2.YKE_RESULT_CODE r = YKCat2.ProCon.YKM_SetHardEmgProfile(0, 0, emg);
                     PLC.ErrProcess("设置紧急停止失败", r);

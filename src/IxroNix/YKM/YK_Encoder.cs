@@ -17,6 +17,8 @@ namespace IxroNix.YKM
 
 		private YK_Axis axis;
 
+		private YK_Axis.IsHomedChangeEventHandler isHomedHandler;
+
 		public int Num { get; private set; }
 
 		public uint CardNum { get; private set; }
@@ -75,10 +77,11 @@ namespace IxroNix.YKM
 			}
 			set
 			{
+				if (axis != null) axis.IsHomedChange -= isHomedHandler;
 				axis = value;
 				if (Axis != null)
 				{
-					Axis.IsHomedChange += delegate(YK_Axis o)
+					Axis.IsHomedChange += isHomedHandler = delegate(YK_Axis o)
 					{
 						if (o.IsHomed)
 						{

@@ -106,7 +106,7 @@ namespace PLC.YKM
                 default:
                     // Any other mode is passed on as the compare mode with normal output, and
                     // Count, TimeDistOn and TimeDistOff are ignored.
-                    obm3000_Group_Do_config.cmp_mode = Mode;
+                    obm3000_Group_Do_config.cmp_mode = (YKE_GROUP_COMPARE_MODE)Mode;
                     obm3000_Group_Do_config.out_mode = YKE_GROUP_DO_MODE.YKE_GROUP_DO_NORMAL;
                     obm3000_Group_Do_config.number = 0;
                     obm3000_Group_Do_config.time_dist_on = 0;
@@ -283,7 +283,7 @@ namespace PLC.YKM
                     obm3000_Group_Do_config.time_dist_off = 0;
                     break;
                 default:
-                    obm3000_Group_Do_config.cmp_mode = Mode;
+                    obm3000_Group_Do_config.cmp_mode = (YKE_GROUP_COMPARE_MODE)Mode;
                     obm3000_Group_Do_config.out_mode = YKE_GROUP_DO_MODE.YKE_GROUP_DO_NORMAL;
                     obm3000_Group_Do_config.number = 0;
                     obm3000_Group_Do_config.time_dist_on = 0;
@@ -460,7 +460,7 @@ namespace PLC.YKM
                     obm3000_Group_Do_config.time_dist_off = 0;
                     break;
                 default:
-                    obm3000_Group_Do_config.cmp_mode = Mode;
+                    obm3000_Group_Do_config.cmp_mode = (YKE_GROUP_COMPARE_MODE)Mode;
                     obm3000_Group_Do_config.out_mode = YKE_GROUP_DO_MODE.YKE_GROUP_DO_NORMAL;
                     obm3000_Group_Do_config.number = 0;
                     obm3000_Group_Do_config.time_dist_on = 0;

@@ -296,12 +296,13 @@ namespace PLC.YKM
             // order. The call must run every scan in a fixed order, also while EN is false, or
             // later calls read another call's step bits. PLC.DotBusy lets only one point sequence
             // start at a time across all slots; it is taken on start and released when the point
-            // is reached.
+            // is reached or EN drops mid-sequence.
             if (!PLC.PLCRun) return;
             if (!EN)
             {
                 // Clearing Byte[0] resets all step bits of the slot at once. Forcing Run false
                 // stops the same scan from restarting it.
+                if (YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] != 0) PLC.DotBusy = false;
                 YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -339,6 +340,7 @@ namespace PLC.YKM
             if (!PLC.PLCRun) return;
             if (!EN)
             {
+                if (YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] != 0) PLC.DotBusy = false;
                 YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -374,6 +376,7 @@ namespace PLC.YKM
             if (!PLC.PLCRun) return;
             if (!EN)
             {
+                if (!Link && YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] != 0) PLC.DotBusy = false;
                 YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -441,6 +444,7 @@ namespace PLC.YKM
             if (!PLC.PLCRun) return;
             if (!EN)
             {
+                if (YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] != 0) PLC.DotBusy = false;
                 YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -504,6 +508,7 @@ namespace PLC.YKM
             if (!PLC.PLCRun) return;
             if (!EN)
             {
+                if (YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] != 0) PLC.DotBusy = false;
                 YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -570,6 +575,7 @@ namespace PLC.YKM
             if (!PLC.PLCRun) return;
             if (!EN)
             {
+                if (YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] != 0) PLC.DotBusy = false;
                 YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -636,6 +642,7 @@ namespace PLC.YKM
             if (!PLC.PLCRun) return;
             if (!EN)
             {
+                if (YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] != 0) PLC.DotBusy = false;
                 YK_Controler.Dot_S[YK_Controler.SNum].Byte[0] = 0;
                 Run = false;
             }

@@ -242,13 +242,14 @@ namespace PLC.YKM
         {
             set
             {
-                // Any value that differs from bit 6 drives bit 6 true. IsHomed is cleared at once,
-                // and Busy_ keeps Busy true until the module reports a status other than None.
+                // Any value that differs from bit 6 is written to bit 6; false cancels homing. On a
+                // start IsHomed is cleared at once, and Busy_ keeps Busy true until the module
+                // reports a status other than None.
                 if (value != Module.AxisOut.Bit_Base[AxisNum].OutBit[6])
                 {
-                    IsHomed1_ = false;
-                    Busy_ = true;
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = true;
+                    if (value) IsHomed1_ = false;
+                    Busy_ = value;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = value;
                     WriteOut();
                 }
             }

@@ -341,6 +341,7 @@ namespace PLC.YKM
         /// </summary>
         public bool Busy
         {
+            get => IsMove;
             set
             {
                 // Stops the axis with no smoothing every time false is written, even when the axis

@@ -703,9 +703,10 @@ namespace PLC.YKM
             // high after completion, the sequence restarts on the next scan.
             if (!PLC.Data.PLC.PLCRun) return;
             // !EN or any StopEnable clears this slot's step bits and suppresses Run for this scan.
-            // DotBusy is not touched here.
+            // An unlinked running slot holds DotBusy, so it is released with them.
             if (!EN || Axis.StopEnable)
             {
+                if (!Link && Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -758,6 +759,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable)
             {
+                if (!Link && Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -802,6 +804,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable)
             {
+                if (!Link && Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -847,6 +850,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable)
             {
+                if (!Link && Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -893,6 +897,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable)
             {
+                if (!Link && Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -943,6 +948,7 @@ namespace PLC.YKM
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable ||
                 Axis6.StopEnable)
             {
+                if (!Link && Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -994,6 +1000,7 @@ namespace PLC.YKM
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable ||
                 Axis6.StopEnable || Axis7.StopEnable)
             {
+                if (!Link && Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1046,6 +1053,7 @@ namespace PLC.YKM
             if (!EN || Axis1.StopEnable || Axis2.StopEnable || Axis3.StopEnable || Axis4.StopEnable || Axis5.StopEnable ||
                 Axis6.StopEnable || Axis7.StopEnable || Axis8.StopEnable)
             {
+                if (!Link && Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1105,6 +1113,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || Axis.StopEnable || AxisZ.ALM)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1158,6 +1167,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || Axis.StopEnable || AxisZ1.ALM || AxisZ2.ALM)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1225,6 +1235,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || Axis.StopEnable || AxisZ1.ALM || AxisZ2.ALM || AxisZ3.ALM)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1305,6 +1316,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || Axis.StopEnable || AxisZ.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1359,6 +1371,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1387,6 +1400,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1441,6 +1455,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.ALM)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1496,6 +1511,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisC.StopEnable || AxisZ.ALM)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1551,6 +1567,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ.ALM)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1607,6 +1624,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisC.StopEnable || AxisZ1.StopEnable || AxisZ2.ALM)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1663,6 +1681,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1742,6 +1761,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX1.StopEnable || AxisX2.StopEnable || AxisY.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1820,6 +1840,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX1.StopEnable || AxisX2.StopEnable || AxisY.StopEnable || AxisZ.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1875,6 +1896,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisC.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1931,6 +1953,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable || Axis2Y.StopEnable || AxisC.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -1989,6 +2012,7 @@ namespace PLC.YKM
             if (!EN || Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable || Axis2X.StopEnable || Axis2Z.StopEnable ||
                 AxisC.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -2048,6 +2072,7 @@ namespace PLC.YKM
             if (!EN || Axis1X.StopEnable || Axis1Y.StopEnable || Axis1Z.StopEnable || Axis2X.StopEnable || Axis2Y.StopEnable ||
                 Axis2Z.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -2106,6 +2131,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || Axis1X.StopEnable || Axis2X.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -2138,6 +2164,7 @@ namespace PLC.YKM
             if (!EN || AxisX.StopEnable || AxisY1.StopEnable || AxisY2.StopEnable || AxisZ1.StopEnable || AxisZ2.StopEnable ||
                 AxisC1.StopEnable || AxisC2.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -2222,6 +2249,7 @@ namespace PLC.YKM
             if (!PLC.Data.PLC.PLCRun) return;
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisC.StopEnable || AxisA.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -2320,6 +2348,7 @@ namespace PLC.YKM
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisC.StopEnable || AxisA.StopEnable ||
                 AxisX1.StopEnable || AxisY1.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
@@ -2415,6 +2444,7 @@ namespace PLC.YKM
             if (!EN || AxisX.StopEnable || AxisY.StopEnable || AxisZ.StopEnable || AxisA.StopEnable || AxisC1.StopEnable ||
                 AxisC2.StopEnable || AxisC3.StopEnable)
             {
+                if (Dot_S[SNum].Byte[0] != 0) PLC.Data.PLC.DotBusy = false;
                 Dot_S[SNum].Byte[0] = 0;
                 Run = false;
             }
