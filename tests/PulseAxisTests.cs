@@ -137,7 +137,7 @@ namespace IxroNix.YKM.Tests
             }
             finally { PLC.Work -= w; a.Jog_P = a.Jog_N = false; }
             double q = a.Position;
-            Assert.True(AxisModule.Vmove(a, YKE_DIRECTION.YK_FORWARD, 30, 100));
+            Assert.True(AxisModule.Vmove(a, YKE_DIRECTION.YKE_DIRECTION_INC, 30, 100));
             Assert.True(Rig.Until(() => a.Position > q + 1));
             a.Busy = false;
             Assert.True(Rig.Until(() => !a.Busy));

@@ -338,12 +338,12 @@ namespace YKCat2
         {
             return OnAxis(card, axis, (c, a) =>
             {
-                if (!(velocity > 0) || (direction != YKE_DIRECTION.POSITIVE && direction != YKE_DIRECTION.NEGATIVE))
+                if (!(velocity > 0) || (direction != YKE_DIRECTION.YKE_DIRECTION_INC && direction != YKE_DIRECTION.YKE_DIRECTION_DEC))
                 {
                     return Invalid;
                 }
                 double v = Card.Speed(a, velocity);
-                return StartMove(c, a, 4, a.Position, 0.0, direction == YKE_DIRECTION.NEGATIVE ? -v : v);
+                return StartMove(c, a, 4, a.Position, 0.0, direction == YKE_DIRECTION.YKE_DIRECTION_DEC ? -v : v);
             });
         }
 

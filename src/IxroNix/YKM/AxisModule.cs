@@ -59,7 +59,7 @@ namespace IxroNix.YKM
                 YKS_SdoStatus status = default(YKS_SdoStatus);
                 result = ProCon.YKM_ReadSDOStatus((ushort)0, YKE_NODE.YK_NODE_SLAVE, sdoHandle, ref status);
                 PLC.ErrProcess("aQLXig4qyFIQQ7iMtgdIz5JzF5xssXiG37n20d0Qbt9mR0eZYR9uAxw0Xd2p", result);
-                if (status.valid == YKE_BOOL.YK_TRUE)
+                if (status.valid == YKE_BOOL.YKE_BOOL_TRUE)
                 {
                     value = status.data;
                     return true;
@@ -259,7 +259,7 @@ namespace IxroNix.YKM
         void OnInputWork()
         {
             ushort[] Data = new ushort[sizeof(AxissInStruct) / 2];
-            YKE_RESULT_CODE result = ProCon.YKM_ReadPDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, InGIndex, Data, (uint)Data.Length);
+            YKE_RESULT_CODE result = ProCon.YKM_ReadPDOIndex(0, YKE_NODE.YKE_NODE_0, uIndex, InGIndex, Data, (uint)Data.Length);
             PLC.ErrProcess("YKM_ReadPDOIndex", result, true);
             fixed (ushort* p = Data)
             {
@@ -344,22 +344,22 @@ namespace IxroNix.YKM
             {
                 if (YK_Axis.JOG_Fast_Flag == true)
                 {
-                    Vmove(Axis, YKE_DIRECTION.YK_FORWARD, Axis.Jog_Fast, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_INC, Axis.Jog_Fast, (ushort)Axis.Acc);
                 }
                 else
                 {
-                    Vmove(Axis, YKE_DIRECTION.YK_FORWARD, Axis.Jog_Slow, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_INC, Axis.Jog_Slow, (ushort)Axis.Acc);
                 }
             }
             if (DF(T[InternalTimAddr + 1].Out))
             {
                 if (YK_Axis.JOG_Fast_Flag == true)
                 {
-                    Vmove(Axis, YKE_DIRECTION.YK_BACKWARD, Axis.Jog_Fast, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_DEC, Axis.Jog_Fast, (ushort)Axis.Acc);
                 }
                 else
                 {
-                    Vmove(Axis, YKE_DIRECTION.YK_BACKWARD, Axis.Jog_Slow, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_DEC, Axis.Jog_Slow, (ushort)Axis.Acc);
                 }
             }
 

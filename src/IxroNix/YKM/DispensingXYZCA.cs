@@ -95,14 +95,14 @@ namespace IxroNix.YKM
             pos.value = (YKE_BOOL)Convert.ToUInt32(Value);
             pos.span = Span;
             pos.mark = mark;
-            pos.cmp_src = YKE_AXIS_COMPARE_TYPE.YK_AXIS_CMP_ACT;
+            pos.cmp_src = YKE_AXIS_COMPARE_TYPE.YKE_AXIS_COMPARE_FEEDBACK_POS;
             pos.time_dist_rate = TimeDistRate;
-            pos.alter_unit = YKE_BOOL.YK_FALSE;
+            pos.alter_unit = YKE_BOOL.YKE_BOOL_FALSE;
             switch (Mode)
             {
                 case Group.GROUP_COMPARE_MODE.POINT_ON:
-                    pos.cmp_mode = YKE_GROUP_COMPARE_MODE.YK_GROUP_CMP_POINT;
-                    pos.out_mode = YKE_GROUP_DO_MODE.YK_GROUP_DO_SINGLE_PULSE;
+                    pos.cmp_mode = YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_DIST;
+                    pos.out_mode = YKE_GROUP_DO_MODE.YKE_GROUP_DO_PULSE;
                     // The single pulse modes use only TimeDistOn and ignore TimeDistOff and Count.
                     pos.single_time_dist = TimeDistOn;
                     pos.number = 0;
@@ -110,16 +110,16 @@ namespace IxroNix.YKM
                     pos.time_dist_off = 0;
                     break;
                 case Group.GROUP_COMPARE_MODE.PASS_ON:
-                    pos.cmp_mode = YKE_GROUP_COMPARE_MODE.YK_GROUP_CMP_PASS;
-                    pos.out_mode = YKE_GROUP_DO_MODE.YK_GROUP_DO_SINGLE_PULSE;
+                    pos.cmp_mode = YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_TIME;
+                    pos.out_mode = YKE_GROUP_DO_MODE.YKE_GROUP_DO_PULSE;
                     pos.single_time_dist = TimeDistOn;
                     pos.number = 0;
                     pos.time_dist_on = 0;
                     pos.time_dist_off = 0;
                     break;
                 case Group.GROUP_COMPARE_MODE.POINT_PLUSE:
-                    pos.cmp_mode = YKE_GROUP_COMPARE_MODE.YK_GROUP_CMP_POINT;
-                    pos.out_mode = YKE_GROUP_DO_MODE.YK_GROUP_DO_PULBES;
+                    pos.cmp_mode = YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_DIST;
+                    pos.out_mode = YKE_GROUP_DO_MODE.YKE_GROUP_DO_ALTERNATE;
                     // A pulse train uses Count, TimeDistOn and TimeDistOff.
                     pos.number = Count;
                     pos.time_dist_on = TimeDistOn;
@@ -130,7 +130,7 @@ namespace IxroNix.YKM
                     // Other modes pass their numeric value through unchanged, so both enums must
                     // number them alike.
                     pos.cmp_mode = (YKE_GROUP_COMPARE_MODE)Mode;
-                    pos.out_mode = YKE_GROUP_DO_MODE.YK_GROUP_DO_NORMAL;
+                    pos.out_mode = YKE_GROUP_DO_MODE.YKE_GROUP_DO_NORMAL;
                     pos.number = 0;
                     pos.time_dist_on = 0;
                     pos.time_dist_off = 0;

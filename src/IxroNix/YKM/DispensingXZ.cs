@@ -106,7 +106,7 @@ namespace IxroNix.YKM
                 ydd.span = Span;                       //超时时间/平滑周期数
                 ydd.mark = mark;                        //占位标记
                 // All modes compare against position feedback.
-                ydd.cmp_src = YKCat2.YKE_AXIS_COMPARE_TYPE.XYAPositionFeedBack;       //比较的目标位置
+                ydd.cmp_src = YKCat2.YKE_AXIS_COMPARE_TYPE.YKE_AXIS_COMPARE_FEEDBACK_POS;       //比较的目标位置
                 ydd.time_dist_rate = TimeDistRate;        //两端距离比例
                 ydd.alter_unit = default(YKCat2.YKE_BOOL);
             }
@@ -114,8 +114,8 @@ namespace IxroNix.YKM
             {
                 case Group.GROUP_COMPARE_MODE.SINGLE_TIME_DIST:
                     {
-                        ydd.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.ManhattanDistance;
-                        ydd.out_mode = YKCat2.YKE_GROUP_DO_MODE.GroupDigitalOutput;
+                        ydd.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_DIST;
+                        ydd.out_mode = YKCat2.YKE_GROUP_DO_MODE.YKE_GROUP_DO_PULSE;
                         // In the single modes TimeDistOn is used as the one trigger time or
                         // distance. Count and TimeDistOff are ignored.
                         ydd.single_time_dist = TimeDistOn;
@@ -126,8 +126,8 @@ namespace IxroNix.YKM
                     }
                 case Group.GROUP_COMPARE_MODE.AT_SINGLE_TIME_DIST:
                     {
-                        ydd.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.AlterPoint;
-                        ydd.out_mode = YKCat2.YKE_GROUP_DO_MODE.GroupDigitalOutput;
+                        ydd.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_TIME;
+                        ydd.out_mode = YKCat2.YKE_GROUP_DO_MODE.YKE_GROUP_DO_PULSE;
                         ydd.single_time_dist = TimeDistOn;
                         ydd.number = 0;
                         ydd.time_dist_on = 0;
@@ -136,8 +136,8 @@ namespace IxroNix.YKM
                     }
                 case Group.GROUP_COMPARE_MODE.DASH:
                     {
-                        ydd.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.ManhattanDistance;
-                        ydd.out_mode = YKCat2.YKE_GROUP_DO_MODE.GroupPluseOutput;
+                        ydd.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_DIST;
+                        ydd.out_mode = YKCat2.YKE_GROUP_DO_MODE.YKE_GROUP_DO_ALTERNATE;
                         // Count, TimeDistOn and TimeDistOff apply only in pulse (DASH) mode.
                         ydd.number = Count;
                         ydd.time_dist_on = TimeDistOn;
@@ -233,7 +233,7 @@ namespace IxroNix.YKM
             // The status is refreshed before the check, so the stop decision never rests on a
             // stale snapshot.
             if (!Busy) return;
-            var re = YKCat2.ProCon.YKM_StopGroup(0, GroupIndex, YKCat2.YKE_STOP_DEC.Dec_Curve);
+            var re = YKCat2.ProCon.YKM_StopGroup(0, GroupIndex, YKCat2.YKE_STOP_DEC.YK_STOP_DEC1);
             PLC.ErrProcess("Stop", re);
         }
 

@@ -236,18 +236,18 @@ namespace IxroNix.YKM
         public YKCat2.YKE_DIRECTION RunDirection
         {
             // Bit 0 clear means positive. Any other enum value is ignored by the setter.
-            get { return Module.AxisOut.Bit_Base[AxisNum].OutBit[0] == false ? YKCat2.YKE_DIRECTION.POSITIVE : YKCat2.YKE_DIRECTION.NEGATIVE; }
+            get { return Module.AxisOut.Bit_Base[AxisNum].OutBit[0] == false ? YKCat2.YKE_DIRECTION.YKE_DIRECTION_INC : YKCat2.YKE_DIRECTION.YKE_DIRECTION_DEC; }
             set
             {
                 if (RunDirection != value)
                 {
                     switch (value)
                     {
-                        case YKCat2.YKE_DIRECTION.POSITIVE:
+                        case YKCat2.YKE_DIRECTION.YKE_DIRECTION_INC:
                             Module.AxisOut.Bit_Base[AxisNum].OutBit[0] = false;
                             WriteOutBits();
                             break;
-                        case YKCat2.YKE_DIRECTION.NEGATIVE:
+                        case YKCat2.YKE_DIRECTION.YKE_DIRECTION_DEC:
                             Module.AxisOut.Bit_Base[AxisNum].OutBit[0] = true;
                             WriteOutBits();
                             break;
@@ -336,7 +336,7 @@ namespace IxroNix.YKM
             YKE_RESULT_CODE Result;
             // Each axis owns 6 output words, and acceleration is word 2. Example: AxisNum 1 writes
             // OutGIndex + 8.
-            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 2), Data, (uint)Data.Length); }
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.YKE_NODE_0, uIndex, (uint)(OutGIndex + AxisNum * 6 + 2), Data, (uint)Data.Length); }
             PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
         }
         internal void WriteDecelerationTime()
@@ -344,7 +344,7 @@ namespace IxroNix.YKM
             ushort[] Data = new ushort[] { Module.AxisOut.Bit_Base[AxisNum].DecelerationTime };
             YKE_RESULT_CODE Result;
             // Deceleration is word 3 of the axis's 6-word block.
-            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 3), Data, (uint)Data.Length); }
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.YKE_NODE_0, uIndex, (uint)(OutGIndex + AxisNum * 6 + 3), Data, (uint)Data.Length); }
             PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
         }
         internal void WriteOutBits()
@@ -352,7 +352,7 @@ namespace IxroNix.YKM
             ushort[] Data = new ushort[] { Module.AxisOut.Bit_Base[AxisNum].OutBit.Byte[0] };
             YKE_RESULT_CODE Result;
             // The output bits are word 0 of the axis's 6-word block (word 1 is unused).
-            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 0), Data, (uint)Data.Length); }
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.YKE_NODE_0, uIndex, (uint)(OutGIndex + AxisNum * 6 + 0), Data, (uint)Data.Length); }
             PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
         }
         internal void WriteRunVelocity()
@@ -360,7 +360,7 @@ namespace IxroNix.YKM
             ushort[] Data = AxisModule.G_ArrayCopy<uint, ushort>(new uint[] { Module.AxisOut.Bit_Base[AxisNum].RunVelocity });
             YKE_RESULT_CODE Result;
             // The run velocity is entry 4 of the axis's block, two words, low word first.
-            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 4), Data, (uint)Data.Length); }
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.YKE_NODE_0, uIndex, (uint)(OutGIndex + AxisNum * 6 + 4), Data, (uint)Data.Length); }
             PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
         }
         internal void WriteRunPosition()
@@ -368,7 +368,7 @@ namespace IxroNix.YKM
             ushort[] Data = AxisModule.G_ArrayCopy<int, ushort>(new int[] { Module.AxisOut.Bit_Base[AxisNum].RunPosition });
             YKE_RESULT_CODE Result;
             // The run position is entry 5 of the axis's block, two words, low word first.
-            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.LOCAL_NODE, uIndex, (uint)(OutGIndex + AxisNum * 6 + 5), Data, (uint)Data.Length); }
+            unsafe { Result = ProCon.YKM_WritePDOIndex(0, YKE_NODE.YKE_NODE_0, uIndex, (uint)(OutGIndex + AxisNum * 6 + 5), Data, (uint)Data.Length); }
             PLC.ErrProcess(Messages.ErrorMessages.GetMessage(594), Result, true);
         }
         /// <summary>

@@ -498,7 +498,7 @@ public partial class YK_Axis
 			// gantry followers.
 			if (!IsGantryFollow && !value)
 			{
-				YKE_RESULT_CODE result = ProCon.YKM_StopAxis(0, Num, YKE_STOP_DEC.STOP_DEC_SMOOTH);
+				YKE_RESULT_CODE result = ProCon.YKM_StopAxis(0, Num, YKE_STOP_DEC.YK_STOP_DEC1);
 				PLC.ErrProcess("[#" + YK_Controler.Card.ID + "] - [#" + Num + "] 轴停止", result, ShowMessageBox: true);
 			}
 		}

@@ -43,7 +43,7 @@ namespace IxroNix.YKM
                 YKE_RESULT_CODE errcode = ProCon.YKM_GetHardEmgProfile(0u, 0u, ref pRtEvent);
                 PLC.ErrProcess("EMG", errcode, true);
                 // Only emergency stop input 0 is checked.
-                return pRtEvent.emg_stop_input0.value == YKE_BOOL.YKE_BOOL_1;
+                return pRtEvent.emg_stop_input0.value == YKE_BOOL.YKE_BOOL_TRUE;
             }
         }
 

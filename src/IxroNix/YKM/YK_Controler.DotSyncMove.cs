@@ -84,7 +84,7 @@ namespace IxroNix.YKM
             if ((!(Axis1.DotRun[RunNum] && Axis1.Busy) && !Axis1.DotFlag(RunNum)) || !Axis2.DotFlag(RunNum))
             {
                 // The group speed comes from Axis1 alone, as in the linear form.
-                if (Sync2(Axis1, Axis2, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.SYNC_AXIS_MODE_1, Posi_Mode.绝对))
+                if (Sync2(Axis1, Axis2, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset();
                     Axis2.DotRunReset();
@@ -119,7 +119,7 @@ namespace IxroNix.YKM
             }
             if ((!(Axis1.DotRun[RunNum] && Axis1.Busy) && !Axis1.DotFlag(RunNum)) || !Axis2.DotFlag(RunNum) || !Axis3.DotFlag(RunNum))
             {
-                if (Sync3(Axis1, Axis2, Axis3, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.SYNC_AXIS_MODE_1, Posi_Mode.绝对))
+                if (Sync3(Axis1, Axis2, Axis3, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset();
                     Axis2.DotRunReset();
@@ -155,7 +155,7 @@ namespace IxroNix.YKM
             }
             if ((!(Axis1.DotRun[RunNum] && Axis1.Busy) && !Axis1.DotFlag(RunNum)) || !Axis2.DotFlag(RunNum) || !Axis3.DotFlag(RunNum) || !Axis4.DotFlag(RunNum))
             {
-                if (Sync4(Axis1, Axis2, Axis3, Axis4, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.SYNC_AXIS_MODE_1, Posi_Mode.绝对))
+                if (Sync4(Axis1, Axis2, Axis3, Axis4, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset();
                     Axis2.DotRunReset();
@@ -193,7 +193,7 @@ namespace IxroNix.YKM
             }
             if ((!(Axis1.DotRun[RunNum] && Axis1.Busy) && !Axis1.DotFlag(RunNum)) || !Axis2.DotFlag(RunNum) || !Axis3.DotFlag(RunNum) || !Axis4.DotFlag(RunNum) || !Axis5.DotFlag(RunNum))
             {
-                if (Sync5(Axis1, Axis2, Axis3, Axis4, Axis5, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis5.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.SYNC_AXIS_MODE_1, Posi_Mode.绝对))
+                if (Sync5(Axis1, Axis2, Axis3, Axis4, Axis5, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis5.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset();
                     Axis2.DotRunReset();
@@ -233,7 +233,7 @@ namespace IxroNix.YKM
             }
             if ((!(Axis1.DotRun[RunNum] && Axis1.Busy) && !Axis1.DotFlag(RunNum)) || !Axis2.DotFlag(RunNum) || !Axis3.DotFlag(RunNum) || !Axis4.DotFlag(RunNum) || !Axis5.DotFlag(RunNum) || !Axis6.DotFlag(RunNum))
             {
-                if (Sync6(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis5.DotPosition[RunNum], Axis6.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.SYNC_AXIS_MODE_1, Posi_Mode.绝对))
+                if (Sync6(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis5.DotPosition[RunNum], Axis6.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset();
                     Axis2.DotRunReset();
@@ -275,7 +275,7 @@ namespace IxroNix.YKM
             }
             if ((!(Axis1.DotRun[RunNum] && Axis1.Busy) && !Axis1.DotFlag(RunNum)) || !Axis2.DotFlag(RunNum) || !Axis3.DotFlag(RunNum) || !Axis4.DotFlag(RunNum) || !Axis5.DotFlag(RunNum) || !Axis6.DotFlag(RunNum) || !Axis7.DotFlag(RunNum))
             {
-                if (Sync7(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis7, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis5.DotPosition[RunNum], Axis6.DotPosition[RunNum], Axis7.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.SYNC_AXIS_MODE_1, Posi_Mode.绝对))
+                if (Sync7(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis7, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis5.DotPosition[RunNum], Axis6.DotPosition[RunNum], Axis7.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset();
                     Axis2.DotRunReset();
@@ -320,7 +320,7 @@ namespace IxroNix.YKM
             }
             if ((!(Axis1.DotRun[RunNum] && Axis1.Busy) && !Axis1.DotFlag(RunNum)) || !Axis2.DotFlag(RunNum) || !Axis3.DotFlag(RunNum) || !Axis4.DotFlag(RunNum) || !Axis5.DotFlag(RunNum) || !Axis6.DotFlag(RunNum) || !Axis7.DotFlag(RunNum) || !Axis8.DotFlag(RunNum))
             {
-                if (Sync8(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis7, Axis8, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis5.DotPosition[RunNum], Axis6.DotPosition[RunNum], Axis7.DotPosition[RunNum], Axis8.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.SYNC_AXIS_MODE_1, Posi_Mode.绝对))
+                if (Sync8(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis7, Axis8, Axis1.DotPosition[RunNum], Axis2.DotPosition[RunNum], Axis3.DotPosition[RunNum], Axis4.DotPosition[RunNum], Axis5.DotPosition[RunNum], Axis6.DotPosition[RunNum], Axis7.DotPosition[RunNum], Axis8.DotPosition[RunNum], Axis1.DotMaxVel[RunNum], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset(); Axis2.DotRunReset(); Axis3.DotRunReset(); Axis4.DotRunReset(); Axis5.DotRunReset(); Axis6.DotRunReset(); Axis7.DotRunReset(); Axis8.DotRunReset();
                     Axis1.DotRun[RunNum] = true;

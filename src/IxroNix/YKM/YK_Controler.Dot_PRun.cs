@@ -32,8 +32,8 @@ namespace IxroNix.YKM
             if (((Axis1.DotRun[Convert.ToInt32(RunNum)] == false || Axis1.Busy == false) && Axis1.DotFlag(RunNum) == false) || Axis2.DotFlag(RunNum) == false || Axis3.DotFlag(RunNum) == false || Axis4.DotFlag(RunNum) == false || Axis5.DotFlag(RunNum) == false || Axis6.DotFlag(RunNum) == false)
             {
                 // Each axis takes its target from its own DotPosition table, but the whole group
-                // runs at Axis1.DotMaxVel for this point, in MASTER_SLAVE mode with Posi_Mode.绝对.
-                if (Sync6(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis1.DotPosition[Convert.ToInt32(RunNum)], Axis2.DotPosition[Convert.ToInt32(RunNum)], Axis3.DotPosition[Convert.ToInt32(RunNum)], Axis4.DotPosition[Convert.ToInt32(RunNum)], Axis5.DotPosition[Convert.ToInt32(RunNum)], Axis6.DotPosition[Convert.ToInt32(RunNum)], Axis1.DotMaxVel[Convert.ToInt32(RunNum)], YKE_SYNC_AXIS_MODE.MASTER_SLAVE, Posi_Mode.绝对))
+                // runs at Axis1.DotMaxVel for this point, in YKE_SYNC_AXIS_ABS mode with Posi_Mode.绝对.
+                if (Sync6(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis1.DotPosition[Convert.ToInt32(RunNum)], Axis2.DotPosition[Convert.ToInt32(RunNum)], Axis3.DotPosition[Convert.ToInt32(RunNum)], Axis4.DotPosition[Convert.ToInt32(RunNum)], Axis5.DotPosition[Convert.ToInt32(RunNum)], Axis6.DotPosition[Convert.ToInt32(RunNum)], Axis1.DotMaxVel[Convert.ToInt32(RunNum)], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset(); Axis2.DotRunReset(); Axis3.DotRunReset(); Axis4.DotRunReset(); Axis5.DotRunReset(); Axis6.DotRunReset();
                     // Only Axis1.DotRun records that the group move for this point was issued. The
@@ -66,7 +66,7 @@ namespace IxroNix.YKM
             }
             if (((Axis1.DotRun[Convert.ToInt32(RunNum)] == false || Axis1.Busy == false) && Axis1.DotFlag(RunNum) == false) || Axis2.DotFlag(RunNum) == false || Axis3.DotFlag(RunNum) == false || Axis4.DotFlag(RunNum) == false || Axis5.DotFlag(RunNum) == false || Axis6.DotFlag(RunNum) == false || Axis7.DotFlag(RunNum) == false)
             {
-                if (Sync7(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis7, Axis1.DotPosition[Convert.ToInt32(RunNum)], Axis2.DotPosition[Convert.ToInt32(RunNum)], Axis3.DotPosition[Convert.ToInt32(RunNum)], Axis4.DotPosition[Convert.ToInt32(RunNum)], Axis5.DotPosition[Convert.ToInt32(RunNum)], Axis6.DotPosition[Convert.ToInt32(RunNum)], Axis7.DotPosition[Convert.ToInt32(RunNum)], Axis1.DotMaxVel[Convert.ToInt32(RunNum)], YKE_SYNC_AXIS_MODE.MASTER_SLAVE, Posi_Mode.绝对))
+                if (Sync7(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis7, Axis1.DotPosition[Convert.ToInt32(RunNum)], Axis2.DotPosition[Convert.ToInt32(RunNum)], Axis3.DotPosition[Convert.ToInt32(RunNum)], Axis4.DotPosition[Convert.ToInt32(RunNum)], Axis5.DotPosition[Convert.ToInt32(RunNum)], Axis6.DotPosition[Convert.ToInt32(RunNum)], Axis7.DotPosition[Convert.ToInt32(RunNum)], Axis1.DotMaxVel[Convert.ToInt32(RunNum)], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset(); Axis2.DotRunReset(); Axis3.DotRunReset(); Axis4.DotRunReset(); Axis5.DotRunReset(); Axis6.DotRunReset(); Axis7.DotRunReset();
                     Axis1.DotRun[Convert.ToInt32(RunNum)] = true; return;
@@ -96,7 +96,7 @@ namespace IxroNix.YKM
             }
             if (((Axis1.DotRun[Convert.ToInt32(RunNum)] == false || Axis1.Busy == false) && Axis1.DotFlag(RunNum) == false) || Axis2.DotFlag(RunNum) == false || Axis3.DotFlag(RunNum) == false || Axis4.DotFlag(RunNum) == false || Axis5.DotFlag(RunNum) == false || Axis6.DotFlag(RunNum) == false || Axis7.DotFlag(RunNum) == false || Axis8.DotFlag(RunNum) == false)
             {
-                if (Sync8(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis7, Axis8, Axis1.DotPosition[Convert.ToInt32(RunNum)], Axis2.DotPosition[Convert.ToInt32(RunNum)], Axis3.DotPosition[Convert.ToInt32(RunNum)], Axis4.DotPosition[Convert.ToInt32(RunNum)], Axis5.DotPosition[Convert.ToInt32(RunNum)], Axis6.DotPosition[Convert.ToInt32(RunNum)], Axis7.DotPosition[Convert.ToInt32(RunNum)], Axis8.DotPosition[Convert.ToInt32(RunNum)], Axis1.DotMaxVel[Convert.ToInt32(RunNum)], YKE_SYNC_AXIS_MODE.MASTER_SLAVE, Posi_Mode.绝对))
+                if (Sync8(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis7, Axis8, Axis1.DotPosition[Convert.ToInt32(RunNum)], Axis2.DotPosition[Convert.ToInt32(RunNum)], Axis3.DotPosition[Convert.ToInt32(RunNum)], Axis4.DotPosition[Convert.ToInt32(RunNum)], Axis5.DotPosition[Convert.ToInt32(RunNum)], Axis6.DotPosition[Convert.ToInt32(RunNum)], Axis7.DotPosition[Convert.ToInt32(RunNum)], Axis8.DotPosition[Convert.ToInt32(RunNum)], Axis1.DotMaxVel[Convert.ToInt32(RunNum)], YKE_SYNC_AXIS_MODE.YKE_SYNC_AXIS_ABS, Posi_Mode.绝对))
                 {
                     Axis1.DotRunReset(); Axis2.DotRunReset(); Axis3.DotRunReset(); Axis4.DotRunReset(); Axis5.DotRunReset(); Axis6.DotRunReset(); Axis7.DotRunReset(); Axis8.DotRunReset();
                     Axis1.DotRun[Convert.ToInt32(RunNum)] = true; return;

@@ -106,12 +106,12 @@ namespace IxroNix.YKM
 			encoderConfig = new YKCat2.YKS_EncoderConfig
 			{
 				mode = YKCat2.YKE_ENCODER_MODE.YKE_ENCODER_MODE_INC,
-				polarity_a = YKCat2.YKE_BOOL.YKE_FALSE,
-				polarity_b = YKCat2.YKE_BOOL.YKE_FALSE
+				polarity_a = YKCat2.YKE_BOOL.YKE_BOOL_FALSE,
+				polarity_b = YKCat2.YKE_BOOL.YKE_BOOL_FALSE
 			};
 			compareConfig = new YKCat2.YKS_CompareConfig
 			{
-				ena_bit0 = YKCat2.YKE_BOOL.YKE_TRUE,
+				ena_bit0 = YKCat2.YKE_BOOL.YKE_BOOL_TRUE,
 				mode = YKCat2.YKE_COMPARE_MODE.YKE_CMP_MODE_POINT,
 				keep_time = 10.0,
 				number = 0u
@@ -119,7 +119,7 @@ namespace IxroNix.YKM
 			captureConfig = new YKCat2.YKS_CaptureConfig
 			{
 				source_type = YKCat2.YKE_CAPTURE_SOURCE.YKE_CAPTURE_SOURCE_IDX,
-				edge = YKCat2.YKE_BOOL.YKE_FALSE,
+				edge = YKCat2.YKE_BOOL.YKE_BOOL_FALSE,
 				trig_type = YKCat2.YKE_CAPTURE_TRIG.YKE_CAPTURE_TRIG_ONEBYONE
 			};
 			this.Num = Num;
@@ -195,7 +195,7 @@ namespace IxroNix.YKM
 			}
 			YKCat2.YKS_CompareItemData itemdata = new YKCat2.YKS_CompareItemData
 			{
-				out_bit0 = YKCat2.YKE_BOOL.YKE_TRUE,
+				out_bit0 = YKCat2.YKE_BOOL.YKE_BOOL_TRUE,
 				value1 = value
 			};
 			return AddCompareValue(itemdata);
@@ -216,7 +216,7 @@ namespace IxroNix.YKM
 			}
 			YKCat2.YKS_CompareItemData itemdata = new YKCat2.YKS_CompareItemData
 			{
-				out_bit0 = YKCat2.YKE_BOOL.YKE_TRUE,
+				out_bit0 = YKCat2.YKE_BOOL.YKE_BOOL_TRUE,
 				value1 = (int)Math.Round(value * (double)Axis.EnCoderSubdivide / Axis.TurnDistance)
 			};
 			return AddCompareValue(itemdata);
