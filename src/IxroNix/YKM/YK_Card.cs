@@ -94,7 +94,7 @@ namespace IxroNix.YKM
 
         internal unsafe void ReadInputs()
         {
-            YKE_RESULT_CODE num;
+            YKE_RESULT_CODE errcode;
             if (IsMaster)
             {
                 GetBusStatus();
@@ -117,12 +117,12 @@ namespace IxroNix.YKM
                 for (uint l = 0u; l < YK_Controler.X_Bytes; l++)
                 {
                     byte pRtByte = 0;
-                    num = ProCon.YKM_ReadDigitalInputByte(0u, l, ref pRtByte);
-                    PLC.ErrProcess("X_Read", num, true);
+                    errcode = ProCon.YKM_ReadDigitalInputByte(0u, l, ref pRtByte);
+                    PLC.ErrProcess("X_Read", errcode, true);
                     // Two input bytes fill one WX word, so input byte 5 lands in WX[2].Byte[1].
-                    uint num2 = l / 2;
-                    uint num3 = l % 2;
-                    PLC.WX[(int)num2].Byte[num3] = pRtByte;
+                    uint word = l / 2;
+                    uint byteInWord = l % 2;
+                    PLC.WX[(int)word].Byte[byteInWord] = pRtByte;
                 }
             }
         }
@@ -141,39 +141,39 @@ namespace IxroNix.YKM
 
                 for (uint j = 0u; j < YK_Controler.Y_Bytes; j++)
                 {
-                    uint num = j / 2;
-                    uint num2 = j % 2;
+                    uint word = j / 2;
+                    uint byteInWord = j % 2;
                     // A channel holding any Y_EX output is handled bit by bit: Y_EX bits are read
                     // back from the card into PLC.Y, and every other bit is written from PLC.Y. A
                     // channel without Y_EX outputs is written as one whole byte from WY.
-                    List<DigitalOutput> tmp = ControlerY.FindAll((DigitalOutput o) => o.ActualAddr.CH == j && o.Y_EX);
-                    if (tmp.Count > 0)
+                    List<DigitalOutput> exOutputs = ControlerY.FindAll((DigitalOutput o) => o.ActualAddr.CH == j && o.Y_EX);
+                    if (exOutputs.Count > 0)
                     {
                         for (uint k = 0u; k < 8; k++)
                         {
-                            List<DigitalOutput> tmp2 = tmp.FindAll((DigitalOutput o) => o.ActualAddr.No == k && o.Y_EX);
-                            if (tmp2.Count > 0)
+                            List<DigitalOutput> exBitOutputs = exOutputs.FindAll((DigitalOutput o) => o.ActualAddr.No == k && o.Y_EX);
+                            if (exBitOutputs.Count > 0)
                             {
                                 YKE_BOOL pRtData = default(YKE_BOOL);
-                                YKE_RESULT_CODE num3 = ProCon.YKM_ReadDigitalOutputBit(0u, (uint)tmp2[0].ActualAddr.CH, (uint)tmp2[0].ActualAddr.No, ref pRtData);
-                                PLC.ErrProcess("YK_Y_Read", num3, true);
-                                PLC.Y[tmp2[0].Addr.Addr] = Convert.ToBoolean(pRtData);
+                                YKE_RESULT_CODE result = ProCon.YKM_ReadDigitalOutputBit(0u, (uint)exBitOutputs[0].ActualAddr.CH, (uint)exBitOutputs[0].ActualAddr.No, ref pRtData);
+                                PLC.ErrProcess("YK_Y_Read", result, true);
+                                PLC.Y[exBitOutputs[0].Addr.Addr] = Convert.ToBoolean(pRtData);
                             }
                             else
                             {
                                 // Flat bit index is channel * 8 + bit, so channel 2, bit 3 gives
                                 // bit 19.
                                 tmp_addr.Addr = Bit16_CH.No_To_Addr((int)j * 8 + (int)k);
-                                YKE_RESULT_CODE num3 = ProCon.YKM_WriteDigitalOutputBit(0u, j, k, (YKE_BOOL)(int)Convert.ToUInt32(PLC.Y[tmp_addr.Addr]));
-                                PLC.ErrProcess("YK_Y_Write", num3, true);
+                                YKE_RESULT_CODE result = ProCon.YKM_WriteDigitalOutputBit(0u, j, k, (YKE_BOOL)Convert.ToUInt32(PLC.Y[tmp_addr.Addr]));
+                                PLC.ErrProcess("YK_Y_Write", result, true);
                             }
                         }
 
                         continue;
                     }
 
-                    YKE_RESULT_CODE num4 = ProCon.YKM_WriteDigitalOutputByte(0u, j, PLC.WY[(int)num].Byte[num2]);
-                    PLC.ErrProcess("Y_Write", num4, true);
+                    YKE_RESULT_CODE errcode = ProCon.YKM_WriteDigitalOutputByte(0u, j, PLC.WY[(int)word].Byte[byteInWord]);
+                    PLC.ErrProcess("Y_Write", errcode, true);
                 }
             }
         }
@@ -190,8 +190,8 @@ namespace IxroNix.YKM
 
         public unsafe void GetBusStatus()
         {
-            YKE_RESULT_CODE num = ProCon.YKM_ReadBusStatus(0u, YKE_NODE.YKE_NODE_0, ref YK_Controler.CardBase.Bit_Base->BusStatus);
-            PLC.ErrProcess("BusStatus", num, true);
+            YKE_RESULT_CODE errcode = ProCon.YKM_ReadBusStatus(0u, YKE_NODE.YKE_NODE_0, ref YK_Controler.CardBase.Bit_Base->BusStatus);
+            PLC.ErrProcess("BusStatus", errcode, true);
         }
 
         public static YKS_BusStatus SysWarmReset()
