@@ -65,8 +65,8 @@ public partial class YK_Axis
 			do
 			{
 				isHomedChangeEventHandler2 = isHomedChangeEventHandler;
-				IsHomedChangeEventHandler value2 = (IsHomedChangeEventHandler)Delegate.Combine((Delegate)isHomedChangeEventHandler2, (Delegate)value);
-				isHomedChangeEventHandler = Interlocked.CompareExchange(ref isHomedChange, value2, isHomedChangeEventHandler2);
+				IsHomedChangeEventHandler combined = (IsHomedChangeEventHandler)Delegate.Combine(isHomedChangeEventHandler2, value);
+				isHomedChangeEventHandler = Interlocked.CompareExchange(ref isHomedChange, combined, isHomedChangeEventHandler2);
 			}
 			while ((object)isHomedChangeEventHandler != isHomedChangeEventHandler2);
 		}
@@ -78,8 +78,8 @@ public partial class YK_Axis
 			do
 			{
 				isHomedChangeEventHandler2 = isHomedChangeEventHandler;
-				IsHomedChangeEventHandler value2 = (IsHomedChangeEventHandler)Delegate.Remove((Delegate)isHomedChangeEventHandler2, (Delegate)value);
-				isHomedChangeEventHandler = Interlocked.CompareExchange(ref isHomedChange, value2, isHomedChangeEventHandler2);
+				IsHomedChangeEventHandler remaining = (IsHomedChangeEventHandler)Delegate.Remove(isHomedChangeEventHandler2, value);
+				isHomedChangeEventHandler = Interlocked.CompareExchange(ref isHomedChange, remaining, isHomedChangeEventHandler2);
 			}
 			while ((object)isHomedChangeEventHandler != isHomedChangeEventHandler2);
 		}
@@ -104,8 +104,8 @@ public partial class YK_Axis
 			do
 			{
 				homeingChangeEventHandler2 = homeingChangeEventHandler;
-				HomeingChangeEventHandler value2 = (HomeingChangeEventHandler)Delegate.Combine((Delegate)homeingChangeEventHandler2, (Delegate)value);
-				homeingChangeEventHandler = Interlocked.CompareExchange(ref homeingChange, value2, homeingChangeEventHandler2);
+				HomeingChangeEventHandler combined = (HomeingChangeEventHandler)Delegate.Combine(homeingChangeEventHandler2, value);
+				homeingChangeEventHandler = Interlocked.CompareExchange(ref homeingChange, combined, homeingChangeEventHandler2);
 			}
 			while ((object)homeingChangeEventHandler != homeingChangeEventHandler2);
 		}
@@ -117,8 +117,8 @@ public partial class YK_Axis
 			do
 			{
 				homeingChangeEventHandler2 = homeingChangeEventHandler;
-				HomeingChangeEventHandler value2 = (HomeingChangeEventHandler)Delegate.Remove((Delegate)homeingChangeEventHandler2, (Delegate)value);
-				homeingChangeEventHandler = Interlocked.CompareExchange(ref homeingChange, value2, homeingChangeEventHandler2);
+				HomeingChangeEventHandler remaining = (HomeingChangeEventHandler)Delegate.Remove(homeingChangeEventHandler2, value);
+				homeingChangeEventHandler = Interlocked.CompareExchange(ref homeingChange, remaining, homeingChangeEventHandler2);
 			}
 			while ((object)homeingChangeEventHandler != homeingChangeEventHandler2);
 		}
@@ -142,8 +142,8 @@ public partial class YK_Axis
 			do
 			{
 				powerOnChangeEventHandler2 = powerOnChangeEventHandler;
-				PowerOnChangeEventHandler value2 = (PowerOnChangeEventHandler)Delegate.Combine((Delegate)powerOnChangeEventHandler2, (Delegate)value);
-				powerOnChangeEventHandler = Interlocked.CompareExchange(ref powerOnChange, value2, powerOnChangeEventHandler2);
+				PowerOnChangeEventHandler combined = (PowerOnChangeEventHandler)Delegate.Combine(powerOnChangeEventHandler2, value);
+				powerOnChangeEventHandler = Interlocked.CompareExchange(ref powerOnChange, combined, powerOnChangeEventHandler2);
 			}
 			while ((object)powerOnChangeEventHandler != powerOnChangeEventHandler2);
 		}
@@ -155,8 +155,8 @@ public partial class YK_Axis
 			do
 			{
 				powerOnChangeEventHandler2 = powerOnChangeEventHandler;
-				PowerOnChangeEventHandler value2 = (PowerOnChangeEventHandler)Delegate.Remove((Delegate)powerOnChangeEventHandler2, (Delegate)value);
-				powerOnChangeEventHandler = Interlocked.CompareExchange(ref powerOnChange, value2, powerOnChangeEventHandler2);
+				PowerOnChangeEventHandler remaining = (PowerOnChangeEventHandler)Delegate.Remove(powerOnChangeEventHandler2, value);
+				powerOnChangeEventHandler = Interlocked.CompareExchange(ref powerOnChange, remaining, powerOnChangeEventHandler2);
 			}
 			while ((object)powerOnChangeEventHandler != powerOnChangeEventHandler2);
 		}
@@ -180,8 +180,8 @@ public partial class YK_Axis
 			do
 			{
 				dotFlagChangeEventHandler2 = dotFlagChangeEventHandler;
-				DotFlagChangeEventHandler value2 = (DotFlagChangeEventHandler)Delegate.Combine((Delegate)dotFlagChangeEventHandler2, (Delegate)value);
-				dotFlagChangeEventHandler = Interlocked.CompareExchange(ref dotFlagChange, value2, dotFlagChangeEventHandler2);
+				DotFlagChangeEventHandler combined = (DotFlagChangeEventHandler)Delegate.Combine(dotFlagChangeEventHandler2, value);
+				dotFlagChangeEventHandler = Interlocked.CompareExchange(ref dotFlagChange, combined, dotFlagChangeEventHandler2);
 			}
 			while ((object)dotFlagChangeEventHandler != dotFlagChangeEventHandler2);
 		}
@@ -193,8 +193,8 @@ public partial class YK_Axis
 			do
 			{
 				dotFlagChangeEventHandler2 = dotFlagChangeEventHandler;
-				DotFlagChangeEventHandler value2 = (DotFlagChangeEventHandler)Delegate.Remove((Delegate)dotFlagChangeEventHandler2, (Delegate)value);
-				dotFlagChangeEventHandler = Interlocked.CompareExchange(ref dotFlagChange, value2, dotFlagChangeEventHandler2);
+				DotFlagChangeEventHandler remaining = (DotFlagChangeEventHandler)Delegate.Remove(dotFlagChangeEventHandler2, value);
+				dotFlagChangeEventHandler = Interlocked.CompareExchange(ref dotFlagChange, remaining, dotFlagChangeEventHandler2);
 			}
 			while ((object)dotFlagChangeEventHandler != dotFlagChangeEventHandler2);
 		}
