@@ -316,7 +316,7 @@ public partial class YK_Axis
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return (uint)AxisStatus.home_switch != 0;
+			return AxisStatus.home_switch != 0;
 		}
 	}
 
@@ -325,7 +325,7 @@ public partial class YK_Axis
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return (uint)AxisStatus.limit_switch_pos != 0;
+			return AxisStatus.limit_switch_pos != 0;
 		}
 	}
 
@@ -334,7 +334,7 @@ public partial class YK_Axis
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return (uint)AxisStatus.limit_switch_neg != 0;
+			return AxisStatus.limit_switch_neg != 0;
 		}
 	}
 
@@ -343,7 +343,7 @@ public partial class YK_Axis
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return (uint)AxisStatus.limit_soft_pos != 0;
+			return AxisStatus.limit_soft_pos != 0;
 		}
 	}
 
@@ -352,7 +352,7 @@ public partial class YK_Axis
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return (uint)AxisStatus.limit_soft_neg != 0;
+			return AxisStatus.limit_soft_neg != 0;
 		}
 	}
 
@@ -388,7 +388,7 @@ public partial class YK_Axis
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return (uint)AxisStatus.power_on != 0;
+			return AxisStatus.power_on != 0;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
@@ -538,8 +538,7 @@ public partial class YK_Axis
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public unsafe void DotRunReset()
 	{
-		// 32 matches DotCount.
-		for (int i = 0; i < 32; i++)
+		for (int i = 0; i < DotCount; i++)
 		{
 			DotRun[i] = false;
 		}
@@ -700,10 +699,10 @@ public partial class YK_Axis
 		// counted in one step at the next powered call.
 		if (PowerOn && lastEncoder != Encoder)
 		{
-			long num = Math.Abs(Encoder - lastEncoder);
+			long change = Math.Abs(Encoder - lastEncoder);
 			// A jump larger than int.MaxValue counts is the 32-bit counter wrapping, so the short
 			// way round through int.MinValue/int.MaxValue is added instead.
-			if (num > int.MaxValue)
+			if (change > int.MaxValue)
 			{
 				if (Encoder > lastEncoder)
 				{
@@ -716,7 +715,7 @@ public partial class YK_Axis
 			}
 			else
 			{
-				Life->CurrentValue += (ulong)num;
+				Life->CurrentValue += (ulong)change;
 			}
 			lastEncoder = Encoder;
 		}
@@ -730,7 +729,7 @@ public partial class YK_Axis
 		}
 		// Every call evaluates all 32 taught points, so a DotFlag handler runs inside
 		// UpdateAlarms.
-		for (int i = 0; i < 32; i++)
+		for (int i = 0; i < DotCount; i++)
 		{
 			if (PLC.DFN(DotFlag(i)))
 			{
@@ -741,7 +740,7 @@ public partial class YK_Axis
 		YK_Controler.UpdateAxis(this);
 		// A pending DotRun finishes when this axis, and every linked axis, reports DotFlag for the
 		// same index. Completion clears all 32 DotRun flags, not just that one.
-		for (int j = 0; j <= 31; j++)
+		for (int j = 0; j < DotCount; j++)
 		{
 			if (!DotRun[j])
 			{
@@ -755,12 +754,12 @@ public partial class YK_Axis
 				}
 				continue;
 			}
-			bool flag = DotFlag(j);
+			bool allAtDot = DotFlag(j);
 			for (int k = 0; k < linkedAxes.Count; k++)
 			{
-				flag = flag && linkedAxes[k].DotFlag(j);
+				allAtDot = allAtDot && linkedAxes[k].DotFlag(j);
 			}
-			if (flag)
+			if (allAtDot)
 			{
 				DotRunReset();
 			}
