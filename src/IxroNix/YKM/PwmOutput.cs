@@ -77,8 +77,8 @@ namespace IxroNix.YKM
         /// </summary>
         public void StopPwm()
         {
-            var bool9 = ProCon.YKM_StopPwmPCI(0, CardNum, Channel);
-            IxroNix.Data.PLC.ErrProcess("关闭输出PWM", bool9, true);
+            var ResultCode = ProCon.YKM_StopPwmPCI(0, CardNum, Channel);
+            IxroNix.Data.PLC.ErrProcess("关闭输出PWM", ResultCode, true);
         }
         #endregion
     }
