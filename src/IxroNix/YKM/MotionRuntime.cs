@@ -49,7 +49,7 @@ namespace IxroNix.YKM
             ErrProcess("读取YK数字量输入", result, true);
             // Every read also writes the input table X at Addr.Addr, so reading Input refreshes
             // that entry. A nonzero state maps to true.
-            X[Addr.Addr] = Convert.ToBoolean((object)(int)state);
+            X[Addr.Addr] = Convert.ToBoolean(state);
             return X[Addr.Addr];
         }
 
