@@ -5,7 +5,7 @@ using IxroNix.Data.Main.BaseStructure;
 
 namespace IxroNix.YKM
 {
-    public partial class DigitalOutput
+    public class DigitalOutput
     {
         public readonly int Num;
         public readonly Bit16_CH Addr;
@@ -21,14 +21,14 @@ namespace IxroNix.YKM
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                YKCat2.YKE_BOOL yKE_BOOL = default(YKCat2.YKE_BOOL);
+                YKCat2.YKE_BOOL state = default(YKCat2.YKE_BOOL);
                 // Always addresses card 0. The channel and bit come from ActualAddr, which is
                 // derived from Addr on every access.
-                YKCat2.YKE_RESULT_CODE yKE_RESULT_CODE = YKCat2.ProCon.YKM_ReadDigitalOutputBit(0, (uint)ActualAddr.CH, (uint)ActualAddr.No, ref yKE_BOOL);
-                PLC.ErrProcess(Resources.Strings.GetString(1918), yKE_RESULT_CODE, true, null);
+                YKCat2.YKE_RESULT_CODE result = YKCat2.ProCon.YKM_ReadDigitalOutputBit(0, (uint)ActualAddr.CH, (uint)ActualAddr.No, ref state);
+                PLC.ErrProcess(Resources.Strings.GetString(1918), result, true, null);
                 // The hardware value overwrites the PLC.Y cache, so a read also resyncs the cache.
                 // The returned value is the cached entry just written.
-                PLC.Y[Addr.Addr] = Convert.ToBoolean(yKE_BOOL);
+                PLC.Y[Addr.Addr] = Convert.ToBoolean(state);
                 return PLC.Y[Addr.Addr];
             }
 
@@ -36,8 +36,8 @@ namespace IxroNix.YKM
             set
             {
                 // Converts true to 1 and false to 0 before the card call.
-                YKCat2.YKE_RESULT_CODE yKE_RESULT_CODE = YKCat2.ProCon.YKM_WriteDigitalOutputBit(0, (uint)ActualAddr.CH, (uint)ActualAddr.No, (YKCat2.YKE_BOOL)Math.Abs(Convert.ToInt32(value)));
-                PLC.ErrProcess(Resources.Strings.GetString(1970), yKE_RESULT_CODE, true, null);
+                YKCat2.YKE_RESULT_CODE result = YKCat2.ProCon.YKM_WriteDigitalOutputBit(0, (uint)ActualAddr.CH, (uint)ActualAddr.No, (YKCat2.YKE_BOOL)Math.Abs(Convert.ToInt32(value)));
+                PLC.ErrProcess(Resources.Strings.GetString(1970), result, true, null);
                 // The cache is written only after the card write and its result check, so it
                 // mirrors what was sent, not what was read back.
                 PLC.Y[Addr.Addr] = value;
@@ -60,7 +60,7 @@ namespace IxroNix.YKM
             // error.
             Y_EX = true;
             // Unlike the Out setter, this path does not update the PLC.Y cache.
-            YKCat2.YKE_RESULT_CODE status = YKCat2.ProCon.YKM_WriteDigitalOutputBit(0, (uint)Addr.Bit8_CH.CH, (uint)Addr.Bit8_CH.No, (YKCat2.YKE_BOOL)1);
+            YKCat2.YKE_RESULT_CODE status = YKCat2.ProCon.YKM_WriteDigitalOutputBit(0, (uint)Addr.Bit8_CH.CH, (uint)Addr.Bit8_CH.No, YKCat2.YKE_BOOL.YKE_BOOL_TRUE);
             PLC.ErrProcess(Resources.Strings.GetString(1970), status, true, null);
             // The bit is forced on just before this call, so the timed reversal always starts from
             // a known level. The time is multiplied by 1000, so 0.5 is passed as 500.
