@@ -48,12 +48,12 @@ namespace IxroNix.YKM
 
         private bool getX()
         {
-            YKE_RESULT_CODE bool7;
+            YKE_RESULT_CODE result;
             YKE_BOOL value = default(YKE_BOOL);
             // The card is addressed by the actual address's CH and No. The result is stored at the
             // logical Addr, so the two can differ.
-            bool7 = ProCon.YKM_ReadDigitalInputBit(0, (uint)actualAddress.CH, (uint)actualAddress.No, ref value);
-            IxroNix.Data.PLC.ErrProcess("读取YK数字量输入", bool7, true);
+            result = ProCon.YKM_ReadDigitalInputBit(0, (uint)actualAddress.CH, (uint)actualAddress.No, ref value);
+            IxroNix.Data.PLC.ErrProcess("读取YK数字量输入", result, true);
             IxroNix.Data.PLC.X[Addr.Addr] = Convert.ToBoolean(value);
             // The value is returned from the table, so the caller and the X table always agree.
             return IxroNix.Data.PLC.X[Addr.Addr];
