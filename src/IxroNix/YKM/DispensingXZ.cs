@@ -80,12 +80,12 @@ namespace IxroNix.YKM
         {
             // Only an exact zero is skipped, and then nothing is queued.
             if (delayTime == 0) return;
-            YKCat2.YKS_GroupDelayConfig ydd = new YKCat2.YKS_GroupDelayConfig()
+            YKCat2.YKS_GroupDelayConfig config = new YKCat2.YKS_GroupDelayConfig()
             {
                 delay_ms = delayTime,  //单位:毫秒
                 mark = mark,        //占位标记
             };
-            var re = YKCat2.ProCon.YKM_GroupDelay(0, GroupIndex, ydd);
+            var re = YKCat2.ProCon.YKM_GroupDelay(0, GroupIndex, config);
             PLC.ErrProcess("BufDelay", re);
         }
 
@@ -96,52 +96,52 @@ namespace IxroNix.YKM
             Group.GROUP_COMPARE_MODE Mode, 
             UInt32 Span = 0, UInt32 Count = 0, double TimeDistOn = 0, double TimeDistOff = 0, UInt32 mark = 0)
         {
-            YKCat2.YKS_GroupDoConfig ydd;
-            ydd = new YKCat2.YKS_GroupDoConfig();
+            YKCat2.YKS_GroupDoConfig config;
+            config = new YKCat2.YKS_GroupDoConfig();
             {
-                ydd.byte_index = (UInt32)Out.ActualAddr.CH;          //IO端口的byte偏移, 从0开始
-                ydd.bit_offset = (UInt32)Out.ActualAddr.No;          //从0开始
-                ydd.value = (YKCat2.YKE_BOOL)Convert.ToUInt32(Value);                   //输出值   
+                config.byte_index = (UInt32)Out.ActualAddr.CH;          //IO端口的byte偏移, 从0开始
+                config.bit_offset = (UInt32)Out.ActualAddr.No;          //从0开始
+                config.value = (YKCat2.YKE_BOOL)Convert.ToUInt32(Value);                   //输出值   
 
-                ydd.span = Span;                       //超时时间/平滑周期数
-                ydd.mark = mark;                        //占位标记
+                config.span = Span;                       //超时时间/平滑周期数
+                config.mark = mark;                        //占位标记
                 // All modes compare against position feedback.
-                ydd.cmp_src = YKCat2.YKE_AXIS_COMPARE_TYPE.YKE_AXIS_COMPARE_FEEDBACK_POS;       //比较的目标位置
-                ydd.time_dist_rate = TimeDistRate;        //两端距离比例
-                ydd.alter_unit = default(YKCat2.YKE_BOOL);
+                config.cmp_src = YKCat2.YKE_AXIS_COMPARE_TYPE.YKE_AXIS_COMPARE_FEEDBACK_POS;       //比较的目标位置
+                config.time_dist_rate = TimeDistRate;        //两端距离比例
+                config.alter_unit = default(YKCat2.YKE_BOOL);
             }
             switch (Mode)
             {
                 case Group.GROUP_COMPARE_MODE.SINGLE_TIME_DIST:
                     {
-                        ydd.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_DIST;
-                        ydd.out_mode = YKCat2.YKE_GROUP_DO_MODE.YKE_GROUP_DO_PULSE;
+                        config.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_DIST;
+                        config.out_mode = YKCat2.YKE_GROUP_DO_MODE.YKE_GROUP_DO_PULSE;
                         // In the single modes TimeDistOn is used as the one trigger time or
                         // distance. Count and TimeDistOff are ignored.
-                        ydd.single_time_dist = TimeDistOn;
-                        ydd.number = 0;
-                        ydd.time_dist_on = 0;
-                        ydd.time_dist_off = 0;
+                        config.single_time_dist = TimeDistOn;
+                        config.number = 0;
+                        config.time_dist_on = 0;
+                        config.time_dist_off = 0;
                         break;
                     }
                 case Group.GROUP_COMPARE_MODE.AT_SINGLE_TIME_DIST:
                     {
-                        ydd.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_TIME;
-                        ydd.out_mode = YKCat2.YKE_GROUP_DO_MODE.YKE_GROUP_DO_PULSE;
-                        ydd.single_time_dist = TimeDistOn;
-                        ydd.number = 0;
-                        ydd.time_dist_on = 0;
-                        ydd.time_dist_off = 0;
+                        config.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_TIME;
+                        config.out_mode = YKCat2.YKE_GROUP_DO_MODE.YKE_GROUP_DO_PULSE;
+                        config.single_time_dist = TimeDistOn;
+                        config.number = 0;
+                        config.time_dist_on = 0;
+                        config.time_dist_off = 0;
                         break;
                     }
                 case Group.GROUP_COMPARE_MODE.DASH:
                     {
-                        ydd.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_DIST;
-                        ydd.out_mode = YKCat2.YKE_GROUP_DO_MODE.YKE_GROUP_DO_ALTERNATE;
+                        config.cmp_mode = YKCat2.YKE_GROUP_COMPARE_MODE.YKE_GROUP_COMPARE_COMPLETED_DIST;
+                        config.out_mode = YKCat2.YKE_GROUP_DO_MODE.YKE_GROUP_DO_ALTERNATE;
                         // Count, TimeDistOn and TimeDistOff apply only in pulse (DASH) mode.
-                        ydd.number = Count;
-                        ydd.time_dist_on = TimeDistOn;
-                        ydd.time_dist_off = TimeDistOff;
+                        config.number = Count;
+                        config.time_dist_on = TimeDistOn;
+                        config.time_dist_off = TimeDistOff;
                         break;
                     }
                 default:
@@ -149,16 +149,16 @@ namespace IxroNix.YKM
                         // Other modes go through unchanged as the compare mode, with the output
                         // mode at its default and no pulse count or on/off times. single_time_dist
                         // keeps its default here.
-                        ydd.cmp_mode = (YKCat2.YKE_GROUP_COMPARE_MODE)Mode;
-                        ydd.out_mode = default(YKCat2.YKE_GROUP_DO_MODE);
-                        ydd.number = 0;
-                        ydd.time_dist_on = 0;
-                        ydd.time_dist_off = 0;
+                        config.cmp_mode = (YKCat2.YKE_GROUP_COMPARE_MODE)Mode;
+                        config.out_mode = default(YKCat2.YKE_GROUP_DO_MODE);
+                        config.number = 0;
+                        config.time_dist_on = 0;
+                        config.time_dist_off = 0;
                         break;
                     }
             }
             // This only queues the output. Execute must be called to run the buffer.
-            Out_Out(ydd);
+            Out_Out(config);
         }
 
         /// <summary>
