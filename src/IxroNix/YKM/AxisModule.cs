@@ -49,7 +49,7 @@ namespace IxroNix.YKM
 
             // Requests a 4-byte read from the slave node; the result is then collected by polling
             // with the returned handle.
-            result = ProCon.YKM_ReadSDOCmd((ushort)0, YKE_NODE.YK_NODE_SLAVE, uIndex, mainIndex, subIndex, 4, ref sdoHandle);
+            result = ProCon.YKM_ReadSDOCmd(0, YKE_NODE.YK_NODE_SLAVE, uIndex, mainIndex, subIndex, 4, ref sdoHandle);
             PLC.ErrProcess("MZrNcON46tYMQrePYlFNIloOromvBjbGjUJnygqfSAk0asSnsSmfRdKIsBFgmgcw", result);
             // value stays 0 if no valid status arrives within the polling loop.
             value = 0;
@@ -57,7 +57,7 @@ namespace IxroNix.YKM
             for (int i = 0; i < 1000; i++)
             {
                 YKS_SdoStatus status = default(YKS_SdoStatus);
-                result = ProCon.YKM_ReadSDOStatus((ushort)0, YKE_NODE.YK_NODE_SLAVE, sdoHandle, ref status);
+                result = ProCon.YKM_ReadSDOStatus(0, YKE_NODE.YK_NODE_SLAVE, sdoHandle, ref status);
                 PLC.ErrProcess("aQLXig4qyFIQQ7iMtgdIz5JzF5xssXiG37n20d0Qbt9mR0eZYR9uAxw0Xd2p", result);
                 if (status.valid == YKE_BOOL.YKE_BOOL_TRUE)
                 {
@@ -80,7 +80,7 @@ namespace IxroNix.YKM
 
             // The write is queued without polling its status, so a return does not mean the drive
             // has taken the value.
-            result = ProCon.YKM_WriteSDOCmd((ushort)0, YKE_NODE.YK_NODE_SLAVE, uIndex, mainIndex, subIndex, 4, value, ref sdoHandle);
+            result = ProCon.YKM_WriteSDOCmd(0, YKE_NODE.YK_NODE_SLAVE, uIndex, mainIndex, subIndex, 4, value, ref sdoHandle);
             PLC.ErrProcess("LYMHdIEai5kfYUqIMt153ET6giCmOwhb5piIgHgBCRPBeJVK8lzH9BDMBd8Q", result);
         }
 
@@ -316,7 +316,7 @@ namespace IxroNix.YKM
                 {
                     // A press first makes a relative step of L at Jog_Fast, which PMove accepts
                     // even when the axis is not homed; JOG_Fast_Flag does not affect this step.
-                    PMove(Axis, Axis.Jog_Fast, L, (ushort)Axis.Acc, YK_Controler.Posi_Mode.相对);
+                    PMove(Axis, Axis.Jog_Fast, L, Axis.Acc, YK_Controler.Posi_Mode.相对);
                 }
                 else
                 {
@@ -331,7 +331,7 @@ namespace IxroNix.YKM
             {
                 if (i1)
                 {
-                    PMove(Axis, Axis.Jog_Fast, -L, (ushort)Axis.Acc, YK_Controler.Posi_Mode.相对);
+                    PMove(Axis, Axis.Jog_Fast, -L, Axis.Acc, YK_Controler.Posi_Mode.相对);
                 }
                 else
                 {
@@ -344,22 +344,22 @@ namespace IxroNix.YKM
             {
                 if (YK_Axis.JOG_Fast_Flag == true)
                 {
-                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_INC, Axis.Jog_Fast, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_INC, Axis.Jog_Fast, Axis.Acc);
                 }
                 else
                 {
-                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_INC, Axis.Jog_Slow, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_INC, Axis.Jog_Slow, Axis.Acc);
                 }
             }
             if (DF(T[InternalTimAddr + 1].Out))
             {
                 if (YK_Axis.JOG_Fast_Flag == true)
                 {
-                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_DEC, Axis.Jog_Fast, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_DEC, Axis.Jog_Fast, Axis.Acc);
                 }
                 else
                 {
-                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_DEC, Axis.Jog_Slow, (ushort)Axis.Acc);
+                    Vmove(Axis, YKE_DIRECTION.YKE_DIRECTION_DEC, Axis.Jog_Slow, Axis.Acc);
                 }
             }
 
@@ -556,7 +556,7 @@ namespace IxroNix.YKM
                 {
                     if (!Axis.DotFlag(RunNum))
                     {
-                        if (PMove(Axis, Axis.DotMaxVel[RunNum], Axis.DotPosition[RunNum], (ushort)Axis.Acc, YK_Controler.Posi_Mode.绝对))
+                        if (PMove(Axis, Axis.DotMaxVel[RunNum], Axis.DotPosition[RunNum], Axis.Acc, YK_Controler.Posi_Mode.绝对))
                         {
                             // All run marks are cleared before this one is set, so at most one
                             // point per axis is marked running.
@@ -910,7 +910,7 @@ namespace IxroNix.YKM
             // class's DotMove.
             if (DotStates[StepIndex][0] && EN)
             {
-                YK_Controler.DotMove(AxisZ, (int)AxisZ_WaitPos);
+                YK_Controler.DotMove(AxisZ, AxisZ_WaitPos);
                 if (AxisZ.DotFlag(AxisZ_WaitPos))
                 {
                     DotStates[StepIndex][0] = false;
