@@ -5,7 +5,7 @@ using YKCat2;
 
 namespace IxroNix.YKM
 {
-    public unsafe partial class XB_Axis
+    public unsafe class XB_Axis
     {
         /// <summary>
         /// DotRun and DotPosition must hold at least this many entries, because the reset and the
