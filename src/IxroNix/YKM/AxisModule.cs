@@ -299,20 +299,20 @@ namespace IxroNix.YKM
             Tim_Internal = true;
             // A request toward a limit switch that is already on is dropped here, so neither the
             // step nor the continuous run starts.
-            bool i0 = Axis.Jog_P && EN && !Axis.LimitSwitchPos;
-            bool i1 = Axis.Jog_N && EN && !Axis.LimitSwitchNeg;
+            bool jogP = Axis.Jog_P && EN && !Axis.LimitSwitchPos;
+            bool jogN = Axis.Jog_N && EN && !Axis.LimitSwitchNeg;
 
             Tim_Internal = true;
             // The positive and negative requests each feed their own T entry with Delay; the
             // continuous run below keys off that entry's Out, while the relative step above
             // answers the press itself.
-            T[InternalTimAddr].Tim(i0, Delay, Tim_Type.OnDelay);
-            T[InternalTimAddr + 1].Tim(i1, Delay, Tim_Type.OnDelay);
+            T[InternalTimAddr].Tim(jogP, Delay, Tim_Type.OnDelay);
+            T[InternalTimAddr + 1].Tim(jogN, Delay, Tim_Type.OnDelay);
             Tim_Internal = false;
 
-            if (DFN(i0))
+            if (DFN(jogP))
             {
-                if (i0)
+                if (jogP)
                 {
                     // A press first makes a relative step of L at Jog_Fast, which PMove accepts
                     // even when the axis is not homed; JOG_Fast_Flag does not affect this step.
@@ -327,9 +327,9 @@ namespace IxroNix.YKM
             }
 
 
-            if (DFN(i1))
+            if (DFN(jogN))
             {
-                if (i1)
+                if (jogN)
                 {
                     PMove(Axis, Axis.Jog_Fast, -L, Axis.Acc, YK_Controler.Posi_Mode.相对);
                 }
