@@ -430,7 +430,7 @@ namespace IxroNix.YKM
             // with the previous command's settings.
             Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] = true;
             Axis.MarkStarted();
-            Axis.homingActive = true;
+            Axis.startPending = true;
 
             return true;
         }
@@ -500,7 +500,7 @@ namespace IxroNix.YKM
             {
                 Axis.TargetPosition = TargetPos;
                 Axis.RelPositionMode = true;
-                Axis.homingActive = true;
+                Axis.startPending = true;
                 // DotMove subtracts this timestamp to compute runTime.
                 Axis.SetRunCounter(GetTimestamp());
                 Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] = true;
@@ -512,7 +512,7 @@ namespace IxroNix.YKM
             {
                 Axis.TargetPosition = TargetPos;
                 Axis.AbsPositionMode = true;
-                Axis.homingActive = true;
+                Axis.startPending = true;
                 Axis.SetRunCounter(GetTimestamp());
                 Axis.Module.AxisOut.Bit_Base[Axis.AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] = true;
                 Axis.MarkStarted();

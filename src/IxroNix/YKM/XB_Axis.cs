@@ -186,12 +186,12 @@ namespace IxroNix.YKM
         {
             set
             {
-                // Any change writes bit 6; false cancels homing. On a start homed and homingActive
+                // Any change writes bit 6; false cancels homing. On a start homed and startPending
                 // are set first so Busy reads true before the card reports motion.
                 if (value != Module.AxisOut.Bit_Base[AxisNum].OutBit[6])
                 {
                     if (value) homed = false;
-                    homingActive = value;
+                    startPending = value;
                     Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = value;
                     WriteOutBits();
                 }
@@ -315,7 +315,7 @@ namespace IxroNix.YKM
         }
         public bool Busy
         {
-            get { return Status != AxisModule.PulseStatus.None || homingActive; }
+            get { return Status != AxisModule.PulseStatus.None || startPending; }
             set
             {
                 // Only a stop request while the card reports motion is acted on. RunCycle drops
@@ -379,7 +379,7 @@ namespace IxroNix.YKM
 
         #region 原点复归
         private bool homed;
-        internal bool homingActive;
+        internal bool startPending;
         #endregion
 
         #region IO批量运动定位
@@ -454,19 +454,19 @@ namespace IxroNix.YKM
             // Jogging into a limit switch stops the axis.
             if (Jog_P && Busy && LimitSwitchPos) { Jog_P = false; Busy = false; }
             if (Jog_N && Busy && LimitSwitchNeg) { Jog_N = false; Busy = false; }
-            // Once the card reports motion, the start bit 4 is acknowledged and homing is no
+            // Once the card reports motion, the start bit 4 is acknowledged and the start is no
             // longer pending.
             if (Status != AxisModule.PulseStatus.None)
             {
                 if (Module.AxisOut.Bit_Base[AxisNum].OutBit[4]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[4] = false; WriteOutBits(); }
-                homingActive = false;
+                startPending = false;
             }
             if (Status == AxisModule.PulseStatus.None && Module.AxisOut.Bit_Base[AxisNum].OutBit[5]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[5] = false; WriteOutBits(); }
             if (Position == 0 && Module.AxisOut.Bit_Base[AxisNum].OutBit[3]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = false; WriteOutBits(); }
             // If bit 4 or bit 3 stays high while stopped for 300, all are dropped so Busy cannot
             // stay true.
             PLC.T[PLC.InternalTimAddr].Tim((Module.AxisOut.Bit_Base[AxisNum].OutBit[4] || Module.AxisOut.Bit_Base[AxisNum].OutBit[3]) && Status == AxisModule.PulseStatus.None, 300);
-            if (PLC.T[PLC.InternalTimAddr].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[4] = false; Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = false; homingActive = false; WriteOutBits(); }
+            if (PLC.T[PLC.InternalTimAddr].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[4] = false; Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = false; startPending = false; WriteOutBits(); }
             PLC.T[PLC.InternalTimAddr + 1].Tim(Module.AxisOut.Bit_Base[AxisNum].OutBit[5] && Status != AxisModule.PulseStatus.None, 300);
             if (PLC.T[PLC.InternalTimAddr + 1].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[5] = false; WriteOutBits(); }
             // Bit 6 held during motion is dropped after 1200.
