@@ -188,11 +188,11 @@ namespace IxroNix.YKM
             {
                 // Any change writes bit 6; false cancels homing. On a start homed and startPending
                 // are set first so Busy reads true before the card reports motion.
-                if (value != Module.AxisOut.Bit_Base[AxisNum].OutBit[6])
+                if (value != Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing])
                 {
                     if (value) homed = false;
                     startPending = value;
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = value;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing] = value;
                     WriteOutBits();
                 }
             }
@@ -204,8 +204,8 @@ namespace IxroNix.YKM
                 // False leaves the mode bits untouched. Bit 2 is cleared so velocity mode is off.
                 if (value)
                 {
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[2] = false;
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[1] = true;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.VelocityMode] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.RelativeMode] = true;
                     WriteOutBits();
                 }
             }
@@ -216,8 +216,8 @@ namespace IxroNix.YKM
             {
                 if (value)
                 {
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[2] = false;
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[1] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.VelocityMode] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.RelativeMode] = false;
                     WriteOutBits();
                 }
             }
@@ -226,9 +226,9 @@ namespace IxroNix.YKM
         {
             set
             {
-                if (Module.AxisOut.Bit_Base[AxisNum].OutBit[2] != value)
+                if (Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.VelocityMode] != value)
                 {
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[2] = value;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.VelocityMode] = value;
                     WriteOutBits();
                 }
             }
@@ -236,7 +236,7 @@ namespace IxroNix.YKM
         public YKCat2.YKE_DIRECTION RunDirection
         {
             // Bit 0 clear means positive. Any other enum value is ignored by the setter.
-            get { return Module.AxisOut.Bit_Base[AxisNum].OutBit[0] == false ? YKCat2.YKE_DIRECTION.YKE_DIRECTION_INC : YKCat2.YKE_DIRECTION.YKE_DIRECTION_DEC; }
+            get { return Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Direction] == false ? YKCat2.YKE_DIRECTION.YKE_DIRECTION_INC : YKCat2.YKE_DIRECTION.YKE_DIRECTION_DEC; }
             set
             {
                 if (RunDirection != value)
@@ -244,11 +244,11 @@ namespace IxroNix.YKM
                     switch (value)
                     {
                         case YKCat2.YKE_DIRECTION.YKE_DIRECTION_INC:
-                            Module.AxisOut.Bit_Base[AxisNum].OutBit[0] = false;
+                            Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Direction] = false;
                             WriteOutBits();
                             break;
                         case YKCat2.YKE_DIRECTION.YKE_DIRECTION_DEC:
-                            Module.AxisOut.Bit_Base[AxisNum].OutBit[0] = true;
+                            Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Direction] = true;
                             WriteOutBits();
                             break;
                     }
@@ -296,7 +296,7 @@ namespace IxroNix.YKM
             // reads 0, or after the first timer runs out.
             if (Status == AxisModule.PulseStatus.None)
             {
-                Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = true;
+                Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.ResetPosition] = true;
                 WriteOutBits();
             }
         }
@@ -322,10 +322,10 @@ namespace IxroNix.YKM
                 // bit 5 once the status returns to None.
                 if (value == false && Status != AxisModule.PulseStatus.None)
                 {
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = false;
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = false;
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[4] = false;
-                    Module.AxisOut.Bit_Base[AxisNum].OutBit[5] = true;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.ResetPosition] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] = false;
+                    Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Stop] = true;
                     WriteOutBits();
                 }
             }
@@ -458,20 +458,20 @@ namespace IxroNix.YKM
             // longer pending.
             if (Status != AxisModule.PulseStatus.None)
             {
-                if (Module.AxisOut.Bit_Base[AxisNum].OutBit[4]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[4] = false; WriteOutBits(); }
+                if (Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Start]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] = false; WriteOutBits(); }
                 startPending = false;
             }
-            if (Status == AxisModule.PulseStatus.None && Module.AxisOut.Bit_Base[AxisNum].OutBit[5]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[5] = false; WriteOutBits(); }
-            if (Position == 0 && Module.AxisOut.Bit_Base[AxisNum].OutBit[3]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = false; WriteOutBits(); }
+            if (Status == AxisModule.PulseStatus.None && Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Stop]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Stop] = false; WriteOutBits(); }
+            if (Position == 0 && Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.ResetPosition]) { Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.ResetPosition] = false; WriteOutBits(); }
             // If bit 4 or bit 3 stays high while stopped for 300, all are dropped so Busy cannot
             // stay true.
-            PLC.T[PLC.InternalTimAddr].Tim((Module.AxisOut.Bit_Base[AxisNum].OutBit[4] || Module.AxisOut.Bit_Base[AxisNum].OutBit[3]) && Status == AxisModule.PulseStatus.None, 300);
-            if (PLC.T[PLC.InternalTimAddr].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[4] = false; Module.AxisOut.Bit_Base[AxisNum].OutBit[3] = false; startPending = false; WriteOutBits(); }
-            PLC.T[PLC.InternalTimAddr + 1].Tim(Module.AxisOut.Bit_Base[AxisNum].OutBit[5] && Status != AxisModule.PulseStatus.None, 300);
-            if (PLC.T[PLC.InternalTimAddr + 1].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[5] = false; WriteOutBits(); }
+            PLC.T[PLC.InternalTimAddr].Tim((Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] || Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.ResetPosition]) && Status == AxisModule.PulseStatus.None, 300);
+            if (PLC.T[PLC.InternalTimAddr].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Start] = false; Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.ResetPosition] = false; startPending = false; WriteOutBits(); }
+            PLC.T[PLC.InternalTimAddr + 1].Tim(Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Stop] && Status != AxisModule.PulseStatus.None, 300);
+            if (PLC.T[PLC.InternalTimAddr + 1].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Stop] = false; WriteOutBits(); }
             // Bit 6 held during motion is dropped after 1200.
-            PLC.T[PLC.InternalTimAddr + 2].Tim(Module.AxisOut.Bit_Base[AxisNum].OutBit[6] && Status != AxisModule.PulseStatus.None, 1200);
-            if (PLC.T[PLC.InternalTimAddr + 2].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = false; WriteOutBits(); }
+            PLC.T[PLC.InternalTimAddr + 2].Tim(Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing] && Status != AxisModule.PulseStatus.None, 1200);
+            if (PLC.T[PLC.InternalTimAddr + 2].Out) { Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing] = false; WriteOutBits(); }
 
             // Emergency stop, alarm or power loss cancel dot runs and homing.
             if (YK_Controler.Card.EMG || ALM || !PowerOn)//EMG/报警/电源异常
@@ -483,10 +483,10 @@ namespace IxroNix.YKM
                 // A nonzero offset runs a relative move at the high homing speed with bit 6 still
                 // set. Zeroing then waits for the arrival check below.
                 if (HomeOffset != 0) AxisModule.PMove(this, HomeVelHigh, HomeOffset, Acc, YK_Controler.Posi_Mode.相对);
-                else { SetZero(); Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = false; WriteOutBits(); homed = true; }
+                else { SetZero(); Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing] = false; WriteOutBits(); homed = true; }
             }
-            if (PLC.DF(LocationArrival && Module.AxisOut.Bit_Base[AxisNum].OutBit[6] && !Busy))//启动Offset的部分
-            { SetZero(); Module.AxisOut.Bit_Base[AxisNum].OutBit[6] = false; WriteOutBits(); homed = true; }
+            if (PLC.DF(LocationArrival && Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing] && !Busy))//启动Offset的部分
+            { SetZero(); Module.AxisOut.Bit_Base[AxisNum].OutBit[(int)AxisModule.OutputIndex.Homeing] = false; WriteOutBits(); homed = true; }
             #endregion
             #region 批量运动定位
             // The first dot reached in position ends every pending dot run.
