@@ -288,9 +288,9 @@ namespace IxroNix.YKM
             // sizeof(T1), e.g. four ushorts (8 bytes) give two uints. Buffer.BlockCopy accepts
             // only arrays of primitive types.
             int nSize = o.Length * sizeof(T0);
-            T1[] T = new T1[nSize / sizeof(T1)];
-            Buffer.BlockCopy(o, 0, T, 0, nSize);
-            return T;
+            T1[] result = new T1[nSize / sizeof(T1)];
+            Buffer.BlockCopy(o, 0, result, 0, nSize);
+            return result;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
