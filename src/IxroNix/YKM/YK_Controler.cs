@@ -243,30 +243,30 @@ namespace IxroNix.YKM
             }
             else
             {
-                Double[] temp = new Double[start.Length];
-                Double[] temp2 = new Double[start.Length];
+                Double[] travel = new Double[start.Length];
+                Double[] axisVel = new Double[start.Length];
                 Double length = 0;
                 for (int i = 0; i < start.Length; i++)
                 {
                     length += Math.Pow(start[i] - end[i], 2);
-                    temp[i] = Math.Abs(start[i] - end[i]);
+                    travel[i] = Math.Abs(start[i] - end[i]);
                 }
                 length = Math.Sqrt(length);
                 for (int i = 0; i < start.Length; i++)
-                    temp2[i] = vel * temp[i] / length;
+                    axisVel[i] = vel * travel[i] / length;
                 // One pass is enough: each clamp only lowers vel, so axes already checked stay
                 // under their limits. Every axis speed is recomputed after a clamp so later axes
                 // are tested against the reduced vel.
                 for (int i = 0; i <= start.Length - 1; i++)
                 {
-                    if (temp2[i] > axisLimit[i])
+                    if (axisVel[i] > axisLimit[i])
                     {
-                        temp2[i] = axisLimit[i];
+                        axisVel[i] = axisLimit[i];
                         // Converts the clamped axis speed back into a path speed by the ratio of
                         // path length to that axis's travel.
-                        vel = temp2[i] * length / temp[i];
+                        vel = axisVel[i] * length / travel[i];
                         for (int j = 0; j < start.Length; j++)
-                            temp2[j] = vel * temp[j] / length;
+                            axisVel[j] = vel * travel[j] / length;
                     }
                 }
             }
