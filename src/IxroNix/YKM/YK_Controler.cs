@@ -133,8 +133,8 @@ namespace IxroNix.YKM
         {
             // The address is split into a channel and a bit number, and that single output bit is
             // then held.
-            Bit16_CH a = new Bit16_CH(addr);
-            YKCat2.YKE_RESULT_CODE r = YKCat2.ProCon.YKM_SetDigitalOutputHold(0, (uint)a.Bit8_CH.CH, (uint)a.Bit8_CH.No, YKCat2.YKE_BOOL.YKE_BOOL_TRUE);
+            Bit16_CH outAddr = new Bit16_CH(addr);
+            YKCat2.YKE_RESULT_CODE r = YKCat2.ProCon.YKM_SetDigitalOutputHold(0, (uint)outAddr.Bit8_CH.CH, (uint)outAddr.Bit8_CH.No, YKCat2.YKE_BOOL.YKE_BOOL_TRUE);
             PLC.ErrProcess("卡本体蜂鸣启动失败", r);
         }
         //*******************************************************************************************
