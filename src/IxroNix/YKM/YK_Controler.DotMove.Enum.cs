@@ -217,7 +217,7 @@ namespace IxroNix.YKM
                                 // All six targets use the same RunNum index. Speed comes only from
                                 // Axis1.DotMaxVel, and positions are absolute. A false return
                                 // leaves no mark, so a later idle scan retries.
-                                if (YK_Controler.Line6(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis1.DotPosition[Convert.ToInt32(RunNum)], Axis2.DotPosition[Convert.ToInt32(RunNum)], Axis3.DotPosition[Convert.ToInt32(RunNum)], Axis4.DotPosition[Convert.ToInt32(RunNum)], Axis5.DotPosition[Convert.ToInt32(RunNum)], Axis6.DotPosition[Convert.ToInt32(Convert.ToInt32(RunNum))], Axis1.DotMaxVel[Convert.ToInt32(RunNum)], YK_Controler.Posi_Mode.绝对))
+                                if (YK_Controler.Line6(Axis1, Axis2, Axis3, Axis4, Axis5, Axis6, Axis1.DotPosition[Convert.ToInt32(RunNum)], Axis2.DotPosition[Convert.ToInt32(RunNum)], Axis3.DotPosition[Convert.ToInt32(RunNum)], Axis4.DotPosition[Convert.ToInt32(RunNum)], Axis5.DotPosition[Convert.ToInt32(RunNum)], Axis6.DotPosition[Convert.ToInt32(RunNum)], Axis1.DotMaxVel[Convert.ToInt32(RunNum)], YK_Controler.Posi_Mode.绝对))
                                 {
                                     Axis1.DotRunReset();
                                     Axis2.DotRunReset();
