@@ -63,7 +63,7 @@ namespace IxroNix.YKM
         }
 
         /// <summary>
-        /// Two-axis form of the cycle above, using a Sync2 move in SYNC_AXIS_MODE_1 with the same
+        /// Two-axis form of the cycle above, using a YKE_SYNC_AXIS_ABS Sync2 move with the same
         /// arrival, retry and run-time rules. RunNum is an int here and a ushort in the wider
         /// forms, so a negative value cannot index DotRun or DotPosition.
         /// </summary>
