@@ -195,29 +195,14 @@ namespace YKCat2
             return OnAxis(card, axis, (c, a) => { a.Config = config; return OK; });
         }
 
-        public static YKE_RESULT_CODE YKM_GetAxisConfigBase(uint card, uint axis, ref YKS_AxisConfigBase config)
-        {
-            return OnAxis(card, axis, ref config, (a, ref v) => { v = a.Config; return OK; });
-        }
-
         public static YKE_RESULT_CODE YKM_SetAxisHomeConfig(uint card, uint axis, YKS_AxisHomeConfig config)
         {
             return OnAxis(card, axis, (c, a) => { a.Home = config; return OK; });
         }
 
-        public static YKE_RESULT_CODE YKM_GetAxisHomeConfig(uint card, uint axis, ref YKS_AxisHomeConfig config)
-        {
-            return OnAxis(card, axis, ref config, (a, ref v) => { v = a.Home; return OK; });
-        }
-
         public static YKE_RESULT_CODE YKM_SetAxisProfileBase(uint card, uint axis, YKS_AxisProfileBase profile)
         {
             return OnAxis(card, axis, (c, a) => { a.Profile = profile; return OK; });
-        }
-
-        public static YKE_RESULT_CODE YKM_GetAxisProfileBase(uint card, uint axis, ref YKS_AxisProfileBase profile)
-        {
-            return OnAxis(card, axis, ref profile, (a, ref v) => { v = a.Profile; return OK; });
         }
 
         /// <summary>

@@ -78,14 +78,6 @@ namespace YKCat2
             }
         }
 
-        public static void SetHomeSwitch(uint axis, bool on)
-        {
-            lock (Gate)
-            {
-                Axis(Enter(0), axis).Status.home_switch = on ? 1u : 0u;
-            }
-        }
-
         /// <summary>
         /// Sets the drive error id; a nonzero id stops the axis.
         /// </summary>
