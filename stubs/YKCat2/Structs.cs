@@ -158,7 +158,6 @@ namespace YKCat2
 
     public struct YKS_CompareConfig
     {
-        public YKE_BOOL enable_2d;
         public YKE_BOOL ena_bit0;
         public YKE_COMPARE_MODE mode;
         public double keep_time;
