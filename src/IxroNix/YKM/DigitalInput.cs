@@ -5,33 +5,33 @@ using IxroNix.Data.Main.BaseStructure;
 namespace IxroNix.YKM
 {
     /// <summary>
-    /// µŗēÕŁÉ: YK_XDXT((DigitalInput)sasd.XA);
+    /// 拉子: YK_XDXT((DigitalInput)sasd.XA);
     /// </summary>
     public class DigitalInput
     {
-        #region Õ▒×µĆ¦
+        #region 属性
         /// <summary>
-        /// ń╝¢ÕÅĘ
+        /// 编号
         /// </summary>
         public int Num => _Num;
 
         /// <summary>
-        /// Õ£░ÕØĆ
+        /// 地址
         /// </summary>
         private IxroNix.Data.Main.BaseStructure.Bit16_CH _Addr;
         private readonly int _Num;
 
         /// <summary>
-        /// Õ£░ÕØĆ
+        /// 地址
         /// </summary>
         public IxroNix.Data.Main.BaseStructure.Bit16_CH Addr => _Addr;
 
         /// <summary>
-        /// Õ«×ķÖģÕ£░ÕØĆ
+        /// 实际地址
         /// </summary>
         internal IxroNix.Data.Main.BaseStructure.Bit8_CH actualAddress;
         /// <summary>
-        /// Õ«×ķÖģÕ£░ÕØĆ
+        /// 实际地址
         /// </summary>
         public IxroNix.Data.Main.BaseStructure.Bit8_CH ActualAddr => this.actualAddress;
 
@@ -63,8 +63,8 @@ namespace IxroNix.YKM
         /// <summary>
         /// µ×äķĆolµĀćÕćåµ¢╣µ│Ģ
         /// </summary>
-        /// <param name="Num">ń╝¢ÕÅĘ</param>
-        /// <param name="Addr">Õ£░ÕØĆ</param>
+        /// <param name="Num">编号</param>
+        /// <param name="Addr">地址</param>
         public DigitalInput(int Num, double Addr, double ActualAddr)
         {
             this._Num = Num;

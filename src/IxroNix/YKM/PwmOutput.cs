@@ -3,21 +3,21 @@ using YKCat2;
 namespace IxroNix.YKM
 {
     /// <summary>
-    /// µŗēÕŁÉ: YK_XDXT((PwmOutput)sasd.PwmA);
+    /// 拉子: YK_XDXT((PwmOutput)sasd.PwmA);
     /// </summary>
     public class PwmOutput
     {
-        #region Õ▒×µĆ¦
+        #region 属性
         /// <summary>
-        /// ń╝¢ÕÅĘ
+        /// 编号
         /// </summary>
         public int Num { get; private set; }
         /// <summary>
-        /// ÕŹĪÕÅĘ
+        /// 卡号
         /// </summary>
         public uint CardNum { get; private set; }
         /// <summary>
-        /// ķĆÜķüōĶĘ»ÕŠä
+        /// 通道路径
         /// </summary>
         public uint Channel { get; private set; }
         #endregion
@@ -25,7 +25,7 @@ namespace IxroNix.YKM
         /// <summary>
         /// µ×äķĆølµĀćÕćåµ¢╣µ│Ģ
         /// </summary>
-        /// <param name="Num">ń╝¢ÕÅĘ</param>
+        /// <param name="Num">编号</param>
         public PwmOutput(int Num, uint CardNum, uint Channel)
         {
             this.Num = Num;
@@ -36,7 +36,7 @@ namespace IxroNix.YKM
         #region Ģİ╩Ų¼ĶĪ¦ŅÄ│Ņ¬®Ņ°Į?
 
         /// <summary>
-        /// Õ╝ĆÕÉ»PWMĶŠōÕć║
+        /// 开启PWM输出
         /// </summary>
         /// <param name="duty">µÉ│Ķź┐Õ£░Õ╗?</param>
         /// <param name="freq">HZ</param>
@@ -73,7 +73,7 @@ namespace IxroNix.YKM
             return true;
         }
         /// <summary>
-        /// Õü£µŁóPWMĶŠōÕć║
+        /// 停止PWM输出
         /// </summary>
         public void StopPwm()
         {
