@@ -254,7 +254,7 @@ public partial class YK_Axis
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public unsafe void SetDefaultParameter()
 	{
-		*(YK_Controler.Axis_Base*)((byte*)YK_Controler.AxisBase.Bit_Base + Num * sizeof(YK_Controler.Axis_Base)) = new YK_Controler.Axis_Base
+		*Base = new YK_Controler.Axis_Base
 		{
 			INP_Tolerance = 0.05, Jog_Fast = 20.0, Jog_Slow = 1.0, EnCoderSubdivide = 10000uL, Subdivide = 10000uL, TurnDistance = 20.0, HomeConfig = new YKS_AxisHomeConfig
 			{
